@@ -1,0 +1,7 @@
+namespace Sealed
+{
+  public static class RunType
+  {
+    public const ELicenseType Installed = ELicenseType.INSTALLED;
+  }
+}
