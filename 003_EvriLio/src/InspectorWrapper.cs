@@ -9,6 +9,8 @@ namespace EvriLio
 {
 	public partial class InspectorWrapper : SsOutlook.InspectorWrapper
 	{
+		internal FormDropFiles FormDropFiles;
+		internal ItemInterfaceAccessor CurrentItemInterface;
 		public InspectorWrapper(BizLogic logic, Outlook.Inspector inspector)
 			: base(logic, inspector)
 		{
@@ -39,7 +41,7 @@ namespace EvriLio
 					CryptAttachProperty attachment_property = CurrentItemInterface.AttachmentProperty;
 					// アーカイブの時のみ
 					if (attachment_property != null &&
-						(attachment_property.ConfirmEverytime || attachment_property.ArchiveType != AttachmentControlType.None))
+						(attachment_property.ConfirmEverytime || attachment_property.ArchiveType != EArchiveType.NORMAL))
 					{
 						var license_info = logic.CheckLicense();
 						FormDropFiles = new FormDropFiles(Logic, license_info.RunType, logic.globalSettings.Locked, logic.localSettings.Data.AttacherOption, CurrentItemInterface);

@@ -32,6 +32,15 @@ namespace EvriLio.Accessor
 		internal EvriLio.Logic.MailItemInfoHeader BizInfoHeader;
 		internal EvriLio.Logic.MailerAddinHeader AddinHeader;
 		internal PasswordInfoHeader CryptHeader;
+
+		public ItemInterfaceAccessor(BizLogic logic, object item)
+			: base(logic, item)
+		{
+			BizInfoHeader = new EvriLio.Logic.MailItemInfoHeader(logic);
+			BizInfoHeader.Load(this);
+			AddinHeader = new EvriLio.Logic.MailerAddinHeader(logic);
+			CryptHeader = new PasswordInfoHeader(logic);
+		}
 		#region attacher members
 		// PASSWORD
 		private GeneratedPassword _PasswordInfo = null;
@@ -178,7 +187,7 @@ namespace EvriLio.Accessor
 				string storeID = CreatedInfoHeader.CreatedStoreEntryId;
 				string folderId = CreatedInfoHeader.CreatedFolderEntryId;
 				if (storeID != null && folderId != null) {
-					fpr = FolderProperties.getFolderProperty(storeID, folderId, out found, recurcive);
+					fpr = FolderProperties.getFolderProperty(storeID, folderId, ref found, recurcive);
 				}
 			}
 			return fpr;
@@ -472,7 +481,7 @@ namespace EvriLio.Accessor
 		private bool moveToBcc(List<string> groups)
 		{
 			BizLogic logic = Logic as BizLogic;
-			if (logic.globalSettings.Data.ConfirmSending.AutoBcc.Value == SecConfirmSending.EAutoBcc.OFF) {
+			if (logic.globalSettings.Data.ConfirmSending.AutoBcc.Value == SecConfirmSending.EAutoBcc.NONE) {
 				return true;
 			}
 			if (logic.globalSettings.Data.ConfirmSending.AutoBcc.Value == SecConfirmSending.EAutoBcc.CONFIRM) {
@@ -639,7 +648,7 @@ namespace EvriLio.Accessor
 		{
 			BizLogic logic = Logic as BizLogic;
 			bool doCheck = false;
-			if (SecInspection.EProhibitiveCheck.OFF
+			if (SecInspection.EProhibitiveCheck.NO_CHECK
 			!= logic.globalSettings.Data.Inspection.Prohibitive.Value) {
 				doCheck = (null != logic.globalSettings.Data.Inspection.ProhibitiveWords.Value);
 				doCheck = doCheck && (0 < logic.globalSettings.Data.Inspection.ProhibitiveWords.Value.Count);
@@ -948,9 +957,10 @@ namespace EvriLio.Accessor
 			// 追加ドメイン対応
 			if (groupDomains != null) {
 				foreach (string group_domain in groupDomains) {
-					// A substring match, ignoring case, so a group "example.com" also matches
-					// "sub.example.com" or "notexample.com".
-					if (0 <= mail_domain.IndexOf(group_domain, StringComparison.OrdinalIgnoreCase)) {
+					// The group itself or a subdomain of it, ignoring case: a group "example.com"
+					// matches "sub.example.com" but not "notexample.com".
+					if (string.Equals(mail_domain, group_domain, StringComparison.OrdinalIgnoreCase)
+						|| mail_domain.EndsWith("." + group_domain, StringComparison.OrdinalIgnoreCase)) {
 						in_group = true;
 						break;
 					}

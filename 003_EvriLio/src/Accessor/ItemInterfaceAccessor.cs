@@ -176,7 +176,7 @@ namespace EvriLio.Accessor
 		internal void insertPassword(BizLogic logic, string subject, List<AttachFileInfo> attachFiles, string mail, string domain, ref Outlook.MailItem next_mail)
         {
 			Logic.DebugLog("ItemInterfaceAccessor::checking insert password");
-			if ( this.AttachmentProperty.InsertPasswordType != Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.INSERT_NONE
+			if ( this.AttachmentProperty.InsertPasswordType != Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NONE
 				&& this.PasswordInfo != null && !string.IsNullOrEmpty(this.PasswordInfo.FullPassword)
 				&& attachFiles != null && 0 < attachFiles.Count)
             {
@@ -189,7 +189,7 @@ namespace EvriLio.Accessor
 						break;
 					}
 					if ( this.AttachmentProperty.ChangeFileExtension && !string.IsNullOrEmpty(this.AttachmentProperty.FileExtension)
-						&& 0 == string.Compare( ext, this.AttachmentProperty.FileExtension, true)) {
+						&& 0 == string.Compare( ext, "." + this.AttachmentProperty.FileExtension.TrimStart('.'), true)) {
 						do_insert = true;
 						break;
 					}

@@ -6,6 +6,7 @@ namespace EvriLio.Logic
 {
     public partial class MailItemInfoHeader
     {
+        internal BizLogic Logic;
         public const string Header = "X-BizPlusInfo";
         
         public bool IgnoreItemSend { get; set; } 

@@ -9,6 +9,7 @@ namespace EvriLio.Logic
 {
     public partial class MailerAddinHeader
     {
+        internal BizLogic Logic;
         public const string Header = "X-Mailer-Addin";
 
         public MailerAddinHeader(BizLogic logic)
@@ -49,13 +50,11 @@ namespace EvriLio.Logic
                         int end_tag_pos = value.IndexOf(',', start_tag_pos);
                         if (start_tag_pos < end_tag_pos)
                         {
-                            // string.Remove returns a new string, and the result is not assigned,
-                            // so value stays unchanged.
-                            value.Remove(start_tag_pos, end_tag_pos - start_tag_pos);
+                            value = value.Remove(start_tag_pos, end_tag_pos - start_tag_pos);
                         }
                         else
                         {
-                            value.Remove(start_tag_pos);
+                            value = value.Remove(start_tag_pos);
                         }
                     }
                 }

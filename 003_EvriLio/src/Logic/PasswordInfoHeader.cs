@@ -11,6 +11,7 @@ namespace EvriLio.Logic
 {
     public partial class PasswordInfoHeader
     {
+        internal BizLogic Logic;
         public const string Header = "X-SolnoraSecureSender";
 
         public string AddinName { get; set; }
@@ -193,9 +194,8 @@ namespace EvriLio.Logic
                         if (!String.IsNullOrEmpty(org_str))
                         {
                             string[] tokens = org_str.Split(new char[] { ',' });
-                            // Only 6 tokens are required, but tokens[6] is read below. A 6-token
-                            // string therefore throws and falls into the catch.
-                            if (6 <= tokens.Length)
+                            // Seven tokens are read below; a shorter value tries the next key.
+                            if (7 <= tokens.Length)
                             {
                                 this.AddinName = fromBase64(tokens[0]);
                                 this.Version = fromBase64(tokens[1]);

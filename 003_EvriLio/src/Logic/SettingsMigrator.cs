@@ -15,6 +15,7 @@ namespace EvriLio.Logic
 {
     public partial class SettingsMigrator
     {
+        internal BizLogic Logic;
         internal SettingsVersionChecker VersionChecker;
         /// <summary>
         /// Returns the outcome of the last step that ran. It is true when neither old file exists,

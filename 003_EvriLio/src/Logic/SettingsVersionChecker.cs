@@ -4,6 +4,7 @@ namespace EvriLio.Logic
 {
     public partial class SettingsVersionChecker
     {
+        internal SsOutlook.AddinLogic Logic;
         /// <summary>
         /// Each path is built once on first read and cached in its backing field, so later changes
         /// to AppDataPath or AddinFileNode are not picked up.

@@ -10,6 +10,7 @@ namespace EvriLio.Ribbons
     [ComVisible(true)]
     public partial class BizRibbon : IRibbonExtensibility
     {
+        internal BizLogic Logic;
         private string _explorer_nickname;
         TagDefinitions explorerDefinitions;
         TagDefinitions mailDefinitions;
@@ -505,14 +506,14 @@ namespace EvriLio.Ribbons
         public string ScreenTip { get; set; }
         public string SuperTip { get; set; }
 
-        public ButtonDefinition(bool visible, bool enabled, bool is_context, string function, string image_name, string screen_tip, string super_tip)
+        public ButtonDefinition(bool show, bool first, bool show_context, string function, string image_name, string label, string screenTip)
         {
-            Status = new RibbonStatus(visible, enabled);
-            IsContextMenu = is_context;
+            Status = new RibbonStatus(show, first);
+            IsContextMenu = show_context;
             Function = function;
             ImageName = image_name;
-            ScreenTip = screen_tip;
-            SuperTip = super_tip;
+            ScreenTip = label;
+            SuperTip = screenTip;
         }
     }
     public class GroupDefinition
@@ -526,11 +527,11 @@ namespace EvriLio.Ribbons
         /// Copies the buttons dictionary, so later changes to the caller's dictionary do not affect
         /// the group. The button objects themselves are shared.
         /// </summary>
-        public GroupDefinition(string name, string label, bool visible, bool enabled, Dictionary<string, ButtonDefinition> buttons)
+        public GroupDefinition(string name, string label, bool show, bool first, Dictionary<string, ButtonDefinition> buttons)
         {
             Name = name;
             Label = label;
-            Status = new RibbonStatus(visible, enabled);
+            Status = new RibbonStatus(show, first);
             Buttons = new Dictionary<string, ButtonDefinition>(buttons);
         }
     }

@@ -5,6 +5,7 @@ namespace EvriLio.Ribbons
 {
     public partial class RibbonTranslator
     {
+        internal AddinLogic Logic;
         public RibbonTranslator(AddinLogic logic)
         {
             this.Logic = logic;

@@ -1,6 +1,5 @@
 using Seal.DesignPattern;
 using Seal.Slogger;
-using EvriLio.Utils;
 using SsSettings;
 using SsOutlook;
 using System;
@@ -135,9 +134,8 @@ namespace EvriLio.Settings
             if (!Terminated && Timer != null)
             {
                 TimeSpan passed = Timer.Elapsed;
-                // Uses TimeSpan.Seconds, the 0–59 seconds part, not the total elapsed time. The
-                // abort fires once that part exceeds 10.
-                if (MAX_WAIT_SECONDS < passed.Seconds)
+                // The abort fires once the total elapsed time exceeds MAX_WAIT_SECONDS.
+                if (MAX_WAIT_SECONDS < passed.TotalSeconds)
                 {
                     Logger?.traceLog("license working :Update license timeouted.");
                     ErrorMessage = "Update license timeouted.";

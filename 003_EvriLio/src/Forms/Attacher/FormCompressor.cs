@@ -16,6 +16,7 @@ namespace EvriLio.Forms.Attacher
 {
 	public partial class FormCompressor : Form
 	{
+		internal BizLogic Logic;
 		private string ZipFileName;
 
 		private string[] Filenames;

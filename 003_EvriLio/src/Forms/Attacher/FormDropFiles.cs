@@ -16,6 +16,7 @@ namespace EvriLio.Forms.Attacher
 {
     public partial class FormDropFiles : Form
     {
+        internal BizLogic Logic;
         private ELicenseType RunType;
 
         private bool GlobalLocked;

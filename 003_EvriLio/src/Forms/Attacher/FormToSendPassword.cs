@@ -14,6 +14,7 @@ using EvriLio.Forms.Common;
 
 namespace EvriLio.Forms.Attacher {
     public partial class FormToSendPassword : Form{
+        internal BizLogic Logic;
         /// <summary>
         /// Edited sections handed back to the caller. Global items carry a Value and a Fixed flag,
         /// while local items are plain values.
@@ -101,10 +102,10 @@ namespace EvriLio.Forms.Attacher {
             else if (! cbAnotherMail.Checked && cbAutoSend.Checked) {
                 message = "Auto send is no effect in the another mail is non checked";
             }
-            else if (sel == (int)Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NoAction && cbNotifyFullPassword.Checked) {
+            else if (sel == (int)Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NONE && cbNotifyFullPassword.Checked) {
                 message = "Cannot notify password with notify type is none";
             }
-            else if (sel == (int)Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NoAction && cbAnotherMail.Checked) {
+            else if (sel == (int)Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NONE && cbAnotherMail.Checked) {
                 message = "Cannot create another mail with notify type is none";
             }
             else if (rbAppendPicture.Checked && string.IsNullOrEmpty(editPictureFilename.Text)) {

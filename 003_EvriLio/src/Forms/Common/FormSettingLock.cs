@@ -12,6 +12,7 @@ namespace EvriLio.Forms.Common
 {
     public partial class FormSettingLock : Form
     {
+        internal BizLogic Logic;
         public FormSettingLock(BizLogic logic, ELicenseType run_type, bool global_locked, GlobalSetting global_setting)
         {
             Logic = logic;

@@ -11,6 +11,7 @@ namespace EvriLio.Logic.Attacher
 {
     public partial class FolderProperties
     {
+        internal AddinLogic Logic;
         private string FileName;
         private XDocument Document;
 

@@ -239,7 +239,7 @@ namespace EvriLio.Logic.Attacher
                 ChangeFileExtension = logic.globalSettings.Data.Attachment.ChangeFileExtension.Value;
                 FileExtension = logic.globalSettings.Data.Attachment.FileExtension.Value;
             }
-            if (2 < IncVersion)
+            if (IncVersion < 3 && 3 <= version)
             {
                 DelayPasswordMailPerMB = logic.localSettings.Data.ToSendPassword.DelayPasswordMailPerMB;
             }

@@ -5,6 +5,7 @@ namespace EvriLio.Logic.Attacher
 {
     public partial class Migrator
     {
+        internal BizLogic Logic;
         private const string FromProduct = "BizAttacher";
         private string FromDataPath;
 

@@ -208,9 +208,9 @@ namespace EvriLio.Logic.Attacher
             CryptAttachProperty crypt = builder.AttachmentProperty;
 
             int subInterval = crypt.MaxCharacters - crypt.MinCharacters;
-            // NextSecure(subInterval) returns 0 to subInterval - 1. With Min 8 and Max 12, the
-            // length is 8 to 11. When Max is not above Min, the length is MinCharacters.
-            int length = ((0 < subInterval) ? NextSecure(subInterval) : 0) + crypt.MinCharacters;
+            // NextSecure(subInterval + 1) returns 0 to subInterval. With Min 8 and Max 12, the
+            // length is 8 to 12. When Max is not above Min, the length is MinCharacters.
+            int length = ((0 < subInterval) ? NextSecure(subInterval + 1) : 0) + crypt.MinCharacters;
 
             if (crypt.NeedMixed == false)
             {

@@ -5,6 +5,7 @@ namespace EvriLio.Logic.Checker
 {
     public partial class Migrator
     {
+        internal BizLogic Logic;
         private const string FromProduct = "BizChecker";
         private string FromDataPath;
 

@@ -1,4 +1,3 @@
-using EvriLio.Utils;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
