@@ -22,7 +22,7 @@ namespace EvriLio.Tests
 		}
 
 		/// <summary>Keeps mails whose subject starts with "keep" (ApplicationWrapper.OnItemSend).</summary>
-		class SendWrapper : ApplicationWrapper
+		class SendWrapper : SsOutlook.ApplicationWrapper
 		{
 			public readonly List<string> Seen = new List<string>();
 			public SendWrapper(AddinLogic logic, Outlook.Application app) : base(logic, app) { }
@@ -53,10 +53,10 @@ namespace EvriLio.Tests
 			public SendWrapper Sender;
 			public TestLogic(Outlook.Application app) : base(new TestProduct(), "TestCompany", app) { }
 			public override List<string> GetGroupDomains() => new List<string> { "example.com" };
-			protected override ApplicationWrapper NewApplicationWrapper(Outlook.Application app) => Sender = new SendWrapper(this, app);
-			protected override ExplorerWrapper NewExplorerWrapper(Outlook.Explorer explorer) => new ExplorerWrapper(this, explorer);
-			protected override InspectorsWrapper NewInspectorsWrapper(Outlook.Inspectors inspectors) => new InspectorsWrapper(this, inspectors);
-			protected override InspectorWrapper NewInspectorWrapper(Outlook.Inspector inspector) => new InspectorWrapper(this, inspector);
+			protected override SsOutlook.ApplicationWrapper NewApplicationWrapper(Outlook.Application app) => Sender = new SendWrapper(this, app);
+			protected override SsOutlook.ExplorerWrapper NewExplorerWrapper(Outlook.Explorer explorer) => new SsOutlook.ExplorerWrapper(this, explorer);
+			protected override SsOutlook.InspectorsWrapper NewInspectorsWrapper(Outlook.Inspectors inspectors) => new SsOutlook.InspectorsWrapper(this, inspectors);
+			protected override SsOutlook.InspectorWrapper NewInspectorWrapper(Outlook.Inspector inspector) => new SsOutlook.InspectorWrapper(this, inspector);
 			protected override ItemEventAccessor NewItemAccessor(object item) => new RefusingAccessor(this, item);
 		}
 
