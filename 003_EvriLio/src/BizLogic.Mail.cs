@@ -77,8 +77,11 @@ namespace EvriLio
                 MessageBox.Show(tr("This mail has no attachment."), Title, MessageBoxButtons.OK);
                 return;
             }
+            var header = new SavedInfoHeader();
+            header.Load(accessor);
+            accessor._savedInfoHeader = header;
             string folder;
-            using (var dialog = new FolderBrowserDialog() { SelectedPath = accessor.getPreviosFolder(null, false) })
+            using (var dialog = new FolderBrowserDialog() { SelectedPath = accessor.getPreviosFolder(header.Find(1, false), false) })
             {
                 if (dialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(dialog.SelectedPath))
                 {
@@ -89,8 +92,6 @@ namespace EvriLio
             accessor.setPreviosFolder(folder);
 
             var option = localSettings.Data.AttacherOption;
-            var header = new SavedInfoHeader();
-            header.Load(accessor);
             for (int i = 1; i <= attachments.Count; i++)
             {
                 Outlook.Attachment attachment = attachments[i];
@@ -104,17 +105,26 @@ namespace EvriLio
                     if (is_archive(saved) && option.ExtractArchiveOnSave)
                     {
                         password = accessor.MeltPassword(i);
-                        using (var extractor = new SevenZipExtractor(saved, password))
+                        try
                         {
-                            extractor.ExtractArchive(folder);
-                            file_count = (int)extractor.FilesCount;
-                            if (file_count == 1)
+                            using (var extractor = new SevenZipExtractor(saved, password))
                             {
-                                open = Path.Combine(folder, extractor.ArchiveFileNames[0]);
+                                extractor.ExtractArchive(folder);
+                                file_count = (int)extractor.FilesCount;
+                                if (file_count == 1)
+                                {
+                                    open = Path.Combine(folder, extractor.ArchiveFileNames[0]);
+                                }
                             }
                         }
+                        catch (SevenZipException e)
+                        {
+                            // The password is unknown or wrong: the archive stays as it was saved.
+                            WarningLog("Not extracted " + saved + " : " + e.Message);
+                            password = null;
+                        }
                     }
-                    header.Marge(accessor, new SavedInfo(i, saved, file_count, password));
+                    header.Marge(accessor, new SavedInfo(i, file_count == 1 ? open : saved, file_count, password));
                 }
                 catch (Exception e)
                 {

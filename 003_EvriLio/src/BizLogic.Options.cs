@@ -65,7 +65,7 @@ namespace EvriLio
         private static string locale_name(string locale)
         {
             var lcid = Common.LcidList.FirstOrDefault(l => l.LocaleName.StartsWith(locale, StringComparison.OrdinalIgnoreCase));
-            return lcid == null ? "" : "(" + lcid.JapaneseName + ")";
+            return lcid?.JapaneseName ?? "";
         }
 
         public void actionOptionLogLevel(IRibbonControl control)
@@ -130,9 +130,8 @@ namespace EvriLio
         {
             var product = ProductInformation;
             var form = new_settings_form("About");
-            form.AddButton("FormAbout", product.ProductTitle + " " + AddinVersion, product.getCompanyUrl(), () => open_file(product.getCompanyUrl()));
-            form.AddButton("FormAbout", product.ProductDescription ?? "", "OK", () => form.DialogResult = DialogResult.Cancel);
-            form.AddButton("FormAbout", product.ProductCopyright ?? "", "OK", () => form.DialogResult = DialogResult.Cancel);
+            string text = string.Join(Environment.NewLine, product.ProductTitle + " " + AddinVersion, product.ProductDescription, product.ProductCopyright);
+            form.AddButton("FormAbout", text, product.getCompanyUrl(), () => open_file(product.getCompanyUrl()));
             show_settings_form(form);
         }
 

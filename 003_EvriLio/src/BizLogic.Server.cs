@@ -64,8 +64,14 @@ namespace EvriLio
                 }
                 globalSettings.UploadFinished -= finished;
             }
+            if (string.IsNullOrEmpty(message))
+            {
+                // The copy held is now the server's, with the time the server keeps for it.
+                data.SettingLock.LastUpdate = globalSettings.UpdateTime;
+                globalSettings.Write();
+            }
             Ribbon?.OnSettingChanged();
-            MessageBox.Show(message == null ? tr("The settings were saved to the server.") : tr(message), Title, MessageBoxButtons.OK);
+            MessageBox.Show(string.IsNullOrEmpty(message) ? tr("The settings were saved to the server.") : tr(message), Title, MessageBoxButtons.OK);
             return message;
         }
 
@@ -79,13 +85,18 @@ namespace EvriLio
 
         /// <summary>
         /// Runs the updater: the global settings are replaced by the server's when they are newer.
+        /// The time of the copy held is the server's time of the last copy saved or loaded, not the
+        /// file's (every local write changes that).
         /// </summary>
         public SettingsUpdater LoadSettingsFromServer()
         {
+            globalSettings.UpdateTime = globalSettings.Data.SettingLock.LastUpdate.ToUniversalTime();
             var updater = new SettingsUpdater(this, globalSettings);
             updater.Run();
             if (updater.Updated)
             {
+                globalSettings.Data.SettingLock.LastUpdate = globalSettings.UpdateTime;
+                globalSettings.Write();
                 globalSettings.UpdateLicenseSettings(CheckLicense());
                 Ribbon?.OnSettingChanged();
             }

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Microsoft.Office.Core;
+using SsSettings;
 using EvriLio.Forms.Attacher;
 using EvriLio.Forms.Common;
 
@@ -78,8 +79,16 @@ namespace EvriLio
         public void actionToSendPassword(IRibbonControl control)
         {
             Ribbon?.BeginUpdate();
+            // The form's copy shares the SsType wrappers with its source and its OK writes them even
+            // when validation then refuses; it gets wrappers of its own so a Cancel changes nothing.
+            var global = globalSettings.Data.ToSendPassword;
             var form = new FormToSendPassword(this, CheckLicense().RunType, globalSettings.Locked,
-                globalSettings.Data.ToSendPassword, localSettings.Data.ToSendPassword);
+                new Settings.Attacher.Global.SecToSendPassword() {
+                    NextMail = new SsType<bool>(global.NextMail),
+                    InsertPasswordType = new SsType<Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType>(global.InsertPasswordType),
+                    NotifyFullPassword = new SsType<bool>(global.NotifyFullPassword),
+                    AutoExtract = new SsType<bool>(global.AutoExtract),
+                }, localSettings.Data.ToSendPassword);
             form.FormClosed += (s, e) => {
                 if (form.DialogResult == DialogResult.OK)
                 {

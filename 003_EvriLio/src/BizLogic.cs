@@ -359,7 +359,7 @@ namespace EvriLio
                 return;
             }
             using (var form = new FormAttachFiles(this, CheckLicense().RunType, globalSettings.Locked,
-                localSettings.Data.AttacherOption, false, new List<string>()))
+                localSettings.Data.AttacherOption, true, new List<string>()))
             {
                 if (form.ShowDialog() == DialogResult.OK && 0 < form.FileNames.Count)
                 {
@@ -379,15 +379,20 @@ namespace EvriLio
             {
                 return;
             }
-            if (!Clipboard.ContainsImage())
+            // Mono's X11 clipboard gives no image back in the Bitmap format; a picture a .NET
+            // program put there is still found under its type's name.
+            var image = Clipboard.GetImage() ?? Clipboard.GetData(typeof(System.Drawing.Bitmap).FullName) as System.Drawing.Image;
+            if (image == null)
             {
                 MessageBox.Show(tr("The clipboard has no picture."), Title, MessageBoxButtons.OK);
                 return;
             }
             string file = Path.Combine(AppWorkPath, "clipboard_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png");
-            using (var image = Clipboard.GetImage())
+            // Saved through a stream: the file name, with the add-in's backslashes, reaches no native code.
+            using (image)
+            using (var stream = File.Create(file))
             {
-                image.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+                image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
             }
             try
             {

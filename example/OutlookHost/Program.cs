@@ -33,6 +33,7 @@ namespace OutlookHost
             AddIn = new ThisAddIn();
             AddIn.Startup(App);
             Ribbon = new RibbonHost(AddIn.CreateRibbonExtensibilityObject());
+            Ribbon.Load("Microsoft.Outlook.Explorer"); // Outlook loads the explorer's ribbon as its window opens
             Console.WriteLine("Outlook stand-in started for " + smtp + " with EvriLio loaded. Type 'help' for the commands.");
 
             Ui = new Form() { ShowInTaskbar = false, Opacity = 0 };

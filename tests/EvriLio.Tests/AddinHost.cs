@@ -37,10 +37,10 @@ namespace EvriLio.Tests
         /// A test's own call: the licence the add-in holds becomes the given level, as if the licence
         /// server had accepted a code. No product code path can do this.
         /// </summary>
-        public void GrantLicence(ELicenseType run_type)
+        public void GrantLicence(ELicenseType run_type, bool master = false, bool setting_lock = false)
         {
             typeof(BizLogic).GetField("_licenseInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Logic,
-                new LicenseInfo() { Enabled = true, RunType = run_type, ActivationCode = "TEST-ACTIVATION" });
+                new LicenseInfo() { Enabled = true, RunType = run_type, ActivationCode = "TEST-ACTIVATION", Master = master, SettingLock = setting_lock });
         }
 
         /// <summary>A new mail opened in an inspector, as the user's "New mail".</summary>

@@ -23,7 +23,7 @@ namespace EvriLio.Accessor
 {
     public partial class ItemInterfaceAccessor : ItemEventAccessor
     {
-		internal bool UsingArchiver { get; set; }
+		internal bool UsingArchiver { get; set; } = true;
 
 		#region Override methods
 		/// <summary>
@@ -88,6 +88,7 @@ namespace EvriLio.Accessor
 					bool prepare_aborted = false;
 					EArchiveType arc_type = Prepare(ctrl, ref prepare_aborted);
 					if ( prepare_aborted ) {
+						Cancel = true;
 						return;
 					}
 					if ( arc_type == EArchiveType.NORMAL ) {

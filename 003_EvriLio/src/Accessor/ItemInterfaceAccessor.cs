@@ -499,7 +499,10 @@ namespace EvriLio.Accessor
 			g.DrawString(password, font, brush, 20, 20);
 
 			String saveFileName = WinFunc.MakePath(null, Logic.AppWorkPath, save_png, null);
-			img.Save(saveFileName, System.Drawing.Imaging.ImageFormat.Png);
+			// Through a stream: GDI+ under Mono takes the path as it is, without MONO_IOMAP.
+			using (FileStream png = File.Create(saveFileName)) {
+				img.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			}
 			g.Dispose();
 			img.Dispose();
 

@@ -120,10 +120,10 @@ namespace EvriLio.Settings
         {
             Logger?.traceLog("license working :start checking need to update");
             GSettings.CheckNeedUpdateFinished += onCheckNeedUpdateFinished;
-            GSettings.CheckNeedUpdate(Logic);
             Timer = new Stopwatch();
             Timer.Start();
             setNextStep(doWait);
+            GSettings.CheckNeedUpdate(Logic);
         }
 
         private void doWait()
@@ -179,11 +179,11 @@ namespace EvriLio.Settings
         {
             Logger?.traceLog("license updating:start to update!");
             GSettings.UpdateFinished += onUpdateFinished;
-            GSettings.ReadFromServer(Logic);
             // Restarts the stopwatch stopped in onCheckNeedUpdateFinished without resetting it, so
             // the timeout counts the time already spent on the first request.
             Timer.Start();
             setNextStep(doWait);
+            GSettings.ReadFromServer(Logic);
         }
 
         private void onUpdateFinished(object sender, SettingEventArgs e)
