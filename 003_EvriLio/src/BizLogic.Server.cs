@@ -57,7 +57,7 @@ namespace EvriLio
             {
                 SettingEventHandler finished = (s, e) => { message = e.Message; done.Set(); };
                 globalSettings.UploadFinished += finished;
-                globalSettings.WriteToServer(this);
+                without_ui_context(() => globalSettings.WriteToServer(this));
                 while (!done.WaitOne(20))
                 {
                     Application.DoEvents();
@@ -92,7 +92,7 @@ namespace EvriLio
         {
             globalSettings.UpdateTime = globalSettings.Data.SettingLock.LastUpdate.ToUniversalTime();
             var updater = new SettingsUpdater(this, globalSettings);
-            updater.Run();
+            without_ui_context(updater.Run);
             if (updater.Updated)
             {
                 globalSettings.Data.SettingLock.LastUpdate = globalSettings.UpdateTime;
@@ -101,6 +101,24 @@ namespace EvriLio
                 Ribbon?.OnSettingChanged();
             }
             return updater;
+        }
+
+        /// <summary>
+        /// The server's answers are waited for on this thread, so they are not posted to its queue
+        /// but handled where they arrive.
+        /// </summary>
+        private static void without_ui_context(Action action)
+        {
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
     }
 }

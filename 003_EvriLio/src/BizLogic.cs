@@ -23,7 +23,7 @@ namespace EvriLio
     public partial class BizLogic : AddinLogic
     {
         public const string Company = "Solnora";
-        public const bool ASYNC_SEVENZIP_SHARP = true;
+        public const bool ASYNC_SEVENZIP_SHARP = false;
 
         public const string UsablePasswordAlphabets = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnopqrstuvwxyz";
         public const string UsablePasswordDigits = "23456789";
@@ -236,28 +236,35 @@ namespace EvriLio
         /// </summary>
         public void DelayedDisplay(Outlook.MailItem mail)
         {
-            var context = System.Threading.SynchronizationContext.Current;
-            if (context == null)
-            {
-                mail.Display();
-                return;
-            }
-            context.Post(_ => {
+            var timer = new System.Windows.Forms.Timer() { Interval = 100 };
+            timer.Tick += (s, e) => {
+                timer.Dispose();
                 try
                 {
                     mail.Display();
                 }
-                catch (Exception e)
+                catch (Exception ex)
                 {
-                    ErrorLog("Failed to display the password mail : " + e.Message);
+                    ErrorLog("Failed to display the password mail : " + ex.Message);
                 }
-            }, null);
+            };
+            timer.Start();
         }
         #endregion
 
         #region Events
         public void OnExplorerActivate(ExplorerWrapper wrapper) => Ribbon?.Refresh();
-        public void OnExplorerSelectionChange(ExplorerWrapper wrapper) => Ribbon?.Refresh();
+        /// <summary>
+        /// The selected mails get their accessors, so a reply or forward from the explorer reaches them.
+        /// </summary>
+        public void OnExplorerSelectionChange(ExplorerWrapper wrapper)
+        {
+            foreach (var item in wrapper.Selection.OfType<Outlook.MailItem>())
+            {
+                CreateManagingAccessor(item, false, true, false, false, true);
+            }
+            Ribbon?.Refresh();
+        }
         public void OnExplorerCurrentFolderChange(ExplorerWrapper wrapper, Outlook.MAPIFolder folder) => Ribbon?.Refresh();
         public void OnExplorerAttachmentSelectionChange(ExplorerWrapper wrapper) => Ribbon?.Refresh();
         public void OnExplorerInlineResponse(ExplorerWrapper wrapper, ItemEventAccessor accessor) => Ribbon?.Refresh();

@@ -307,7 +307,13 @@ namespace EvriLio.Tests
                 {
                     send(mail);
                     Assert.Equal(0, host.App.Inspectors.Count);
-                    Dialogs.Answer(f => DialogResult.Cancel, () => Application.DoEvents());
+                    Dialogs.Answer(f => DialogResult.Cancel, () => {
+                        for (int i = 0; i < 100 && host.App.Inspectors.Count == 0; i++)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(20);
+                        }
+                    });
                 }
                 finally
                 {
