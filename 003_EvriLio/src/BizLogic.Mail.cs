@@ -18,9 +18,10 @@ namespace EvriLio
     /// </summary>
     public partial class BizLogic
     {
-        private ItemInterfaceAccessor mail_accessor()
+        /// <summary>The mail of the window whose ribbon holds the control.</summary>
+        private ItemInterfaceAccessor mail_accessor(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = CurrentItemAccessor();
+            ItemInterfaceAccessor accessor = CurrentItemAccessor(control?.Context);
             if (accessor == null)
             {
                 MessageBox.Show(tr("Select a mail first."), Title, MessageBoxButtons.OK);
@@ -50,7 +51,7 @@ namespace EvriLio
 
         public void actionShowPassword(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = mail_accessor();
+            ItemInterfaceAccessor accessor = mail_accessor(control);
             if (accessor == null)
             {
                 return;
@@ -66,7 +67,7 @@ namespace EvriLio
         /// </summary>
         public void actionSaveOpen(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = mail_accessor();
+            ItemInterfaceAccessor accessor = mail_accessor(control);
             if (accessor == null)
             {
                 return;
@@ -164,7 +165,7 @@ namespace EvriLio
 
         public void actionShowSavedInfo(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = mail_accessor();
+            ItemInterfaceAccessor accessor = mail_accessor(control);
             if (accessor == null)
             {
                 return;

@@ -210,12 +210,12 @@ namespace EvriLio
         }
 
         /// <summary>
-        /// The accessor of the mail open in the active inspector, else of the one selected in the
-        /// explorer; null when there is none.
+        /// The accessor of the mail open in the inspector of the ribbon's context (without a context,
+        /// the active inspector), else of the one selected in the explorer; null when there is none.
         /// </summary>
-        public ItemInterfaceAccessor CurrentItemAccessor()
+        public ItemInterfaceAccessor CurrentItemAccessor(object context = null)
         {
-            var inspector = OutlookApplication.ActiveInspector();
+            var inspector = context == null ? OutlookApplication.ActiveInspector() : context as Outlook.Inspector;
             var wrapper = InspectorWrappers.OfType<InspectorWrapper>().FirstOrDefault(w => w.Inspector == inspector);
             if (wrapper?.CurrentItemInterface != null)
             {
@@ -332,7 +332,7 @@ namespace EvriLio
                 {
                     string extension = accessor.AttachmentProperty.ChangeFileExtension ? accessor.AttachmentProperty.FileExtension : ".zip";
                     string name = string.IsNullOrEmpty(file_name) ? Path.GetFileNameWithoutExtension(files[0]) : file_name;
-                    string zip = Path.Combine(AppWorkPath, Path.ChangeExtension(name, extension));
+                    string zip = Path.Combine(AppWorkPath, name + "." + extension.TrimStart('.'));
                     string password = arc_type == EArchiveType.CRYPT_ZIP ? accessor.PasswordInfo?.FullPassword : null;
                     if (CompressFiles(zip, files.ToArray(), arc_type, password))
                     {
@@ -360,7 +360,7 @@ namespace EvriLio
         /// </summary>
         public void actionAttachFiles(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = mail_accessor();
+            ItemInterfaceAccessor accessor = mail_accessor(control);
             if (accessor == null)
             {
                 return;
@@ -381,7 +381,7 @@ namespace EvriLio
         /// </summary>
         public void actionPastePic(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = mail_accessor();
+            ItemInterfaceAccessor accessor = mail_accessor(control);
             if (accessor == null)
             {
                 return;

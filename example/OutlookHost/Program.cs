@@ -18,6 +18,7 @@ namespace OutlookHost
     static class Program
     {
         const string TransportHeaders = "http://schemas.microsoft.com/mapi/proptag/0x007D001F";
+        const string Explorer = "Microsoft.Outlook.Explorer";
 
         static Outlook.Application App;
         static ThisAddIn AddIn;
@@ -33,7 +34,7 @@ namespace OutlookHost
             AddIn = new ThisAddIn();
             AddIn.Startup(App);
             Ribbon = new RibbonHost(AddIn.CreateRibbonExtensibilityObject());
-            Ribbon.Load("Microsoft.Outlook.Explorer"); // Outlook loads the explorer's ribbon as its window opens
+            Ribbon.Load(Explorer); // Outlook loads the explorer's ribbon as its window opens
             Console.WriteLine("Outlook stand-in started for " + smtp + " with EvriLio loaded. Type 'help' for the commands.");
 
             Ui = new Form() { ShowInTaskbar = false, Opacity = 0 };
@@ -147,7 +148,10 @@ namespace OutlookHost
                         }
                         break;
                     case "click":
-                        Console.WriteLine(Ribbon.Click(words[0], words.Length > 1 ? words[1] : null) ? "clicked" : "no such control");
+                        // Outlook hands each callback the window of its ribbon: the explorer, or the mail's inspector.
+                        string ribbon_id = words.Length > 1 ? words[1] : Ribbon.Loaded.FirstOrDefault(r => Ribbon.Load(r).Any(c => c.Id == words[0]));
+                        Ribbon.Context = ribbon_id == Explorer ? (object)App.ActiveExplorer() : Current?.GetInspector;
+                        Console.WriteLine(Ribbon.Click(words[0], ribbon_id) ? "clicked" : "no such control");
                         break;
                     case "help":
                         Console.WriteLine("new | to|cc|bcc ADDRESS | subject TEXT | body TEXT | attach PATH | drop PATH... | send"

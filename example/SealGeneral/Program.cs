@@ -11,7 +11,7 @@ namespace SealGeneralExample
     {
         static int Main(string[] args)
         {
-            if (args.Length < 2)
+            if (args.Length < 2 || args[1].Length == 0)
             {
                 Console.Error.WriteLine("usage: SealGeneral.exe <text> <password>");
                 return 1;

@@ -137,11 +137,15 @@ namespace EvriLio.Tests
 				var window = host.Logic.InspectorWrappers.OfType<InspectorWrapper>().Single(w => w.CurrentItemInterface?.Item == mail).FormDropFiles;
 				var files = new[] { host.TempFile("a.txt", "first"), host.TempFile("b.txt", "second") };
 				var drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
-				var seen = Dialogs.Answer(f => f is FormAttachFiles ? DialogResult.OK : Compressing(f),
+				var seen = Dialogs.Answer(f => {
+						if (!(f is FormAttachFiles)) return Compressing(f);
+						Dialogs.Find(f, "editFileName").Text = "report.v2";
+						return DialogResult.OK;
+					},
 					() => window.GetType().GetMethod("onDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { window, drop }));
 
 				Assert.Equal(new[] { "Attach files" }, seen);
-				Assert.Equal("a.zip", mail.Attachments[1].FileName);
+				Assert.Equal("report.v2.zip", mail.Attachments[1].FileName);
 				var entries = ZipEntries(host, mail);
 				Assert.Equal("first", entries["a.txt"]);
 				Assert.Equal("second", entries["b.txt"]);

@@ -36,10 +36,10 @@ namespace EvriLio.Tests
             Outlook.OutlookStandIn.Select(host.App.ActiveExplorer(), mail);
         }
 
-        /// <summary>Clicks the explorer's ribbon button and closes each dialog with OK; their texts.</summary>
+        /// <summary>Clicks the explorer's ribbon button (its Context the explorer, as Outlook gives it) and closes each dialog with OK; their texts.</summary>
         static List<string> click(AddinHost host, string id)
         {
-            var ribbon = new RibbonHost(host.AddIn.CreateRibbonExtensibilityObject());
+            var ribbon = new RibbonHost(host.AddIn.CreateRibbonExtensibilityObject()) { Context = host.App.ActiveExplorer() };
             return Dialogs.Answer(f => DialogResult.OK, () => Assert.True(ribbon.Click(id, "Microsoft.Outlook.Explorer")));
         }
 
@@ -76,6 +76,24 @@ namespace EvriLio.Tests
                 Assert.Contains(listed, t => t.Contains(report) && t.Contains("on disk"));
                 File.Delete(report);
                 Assert.Contains(click(host, "ctxBtnShowSavedInfo"), t => t.Contains(report) && t.Contains("changed or removed"));
+            }
+        }
+
+        [Fact]
+        public void SaveOpen_FromTheExplorer_SavesTheSelectedMail_WhileAComposeMailIsOpen()
+        {
+            using (var host = new AddinHost())
+            {
+                host.Logic.globalSettings.Data.Attachment.ArchiveType.Value = EArchiveType.NORMAL;
+                var compose = host.NewMail();
+                compose.Attachments.Add(host.TempFile("draft.txt", "the draft"), Outlook.OlAttachmentType.olByValue, Type.Missing, Type.Missing);
+                Assert.Equal(1, compose.Attachments.Count);
+                receive_zip(host, licensed: false);
+
+                string folder = Path.Combine(host.ConfigHome, "saved");
+                save_open(host, folder);
+                Assert.True(File.Exists(Path.Combine(folder, "report.zip")));
+                Assert.False(File.Exists(Path.Combine(folder, "draft.txt")));
             }
         }
 

@@ -77,13 +77,16 @@ namespace EvriLio.Tests
             {
                 var ribbon = new RibbonHost(host.AddIn.CreateRibbonExtensibilityObject());
                 Func<string> label = () => ribbon.Load(Explorer).First(c => c.Id == "btnOptionLocale").Label;
+                Func<string> compose = () => ribbon.Load("Microsoft.Outlook.Mail.Compose").First(c => c.Id == "btnAttachFiles").Label;
                 Assert.Equal("Set locale", label());
+                Assert.Equal("Attach files", compose());
                 Dialogs.Answer(f => {
                     var combo = (ComboBox)Dialogs.Find(f, "Language");
                     combo.SelectedItem = combo.Items.Cast<string>().First(i => i.StartsWith("ja "));
                     return DialogResult.OK;
                 }, () => Assert.True(ribbon.Click("btnOptionLocale", Explorer)));
                 Assert.Equal("表示言語", label());
+                Assert.Equal("ファイルを添付", compose());
                 Assert.Equal("ja", new AddinLocalSettings(host.Logic.addinLocalSettings.FileName).Data.Option.Locale);
             }
         }

@@ -28,13 +28,13 @@ namespace EvriLio.Tests
             return Dialogs.Answer(answer, () => Assert.True(ribbon.Click(id, "Microsoft.Outlook.Explorer")));
         }
 
-        /// <summary>The user changes every row of the dialog: a tick toggled, a number +1, the next choice, a line added.</summary>
+        /// <summary>The user changes every row of the dialog: a tick toggled, a number +1 typed, the next choice, a line added.</summary>
         static void change_every_row(Control parent)
         {
             foreach (Control c in parent.Controls)
             {
                 if (c is CheckBox check) check.Checked = !check.Checked;
-                else if (c is NumericUpDown number) number.Value++;
+                else if (c is NumericUpDown number) number.Text = (number.Value + 1).ToString();
                 else if (c is ComboBox combo) combo.SelectedIndex = (combo.SelectedIndex + 1) % combo.Items.Count;
                 else if (c is TextBox box) box.Text += box.Multiline ? Environment.NewLine + "wörd" + Environment.NewLine : "x";
                 else if (c is Button button && button.Text == "") button.BackColor = Color.Navy;

@@ -45,6 +45,9 @@ namespace Microsoft.Office.Core
 		/// <summary>What IRibbonControl.Context gives the callbacks (Outlook: the Explorer or Inspector of the ribbon).</summary>
 		public object Context { get; set; }
 
+		/// <summary>The ids of the loaded ribbons, in the order Click searches them.</summary>
+		public IEnumerable<string> Loaded => _ribbons.Keys.ToList();
+
 		/// <summary>
 		/// Loads the ribbon the first time (GetCustomUI, then onLoad) and gives the state of each
 		/// control with an id, in document order. States are asked for again only after Invalidate
@@ -54,7 +57,7 @@ namespace Microsoft.Office.Core
 		{
 			if (!_ribbons.TryGetValue(ribbonId, out LoadedRibbon ribbon))
 			{
-				ribbon = new LoadedRibbon(ribbonId, _extensibility.GetCustomUI(ribbonId));
+				ribbon = new LoadedRibbon(ribbonId, _extensibility.GetCustomUI(ribbonId), this);
 				_ribbons[ribbonId] = ribbon;
 				string on_load = ribbon.Root?.Attribute("onLoad")?.Value;
 				if (!string.IsNullOrEmpty(on_load))
@@ -183,31 +186,38 @@ namespace Microsoft.Office.Core
 			internal bool AllStale = true;
 			internal readonly RibbonUI UI;
 
-			internal LoadedRibbon(string ribbon_id, string xml)
+			internal LoadedRibbon(string ribbon_id, string xml, RibbonHost host)
 			{
 				Root = string.IsNullOrEmpty(xml) ? null : XDocument.Parse(xml).Root;
 				Controls = Root == null ? new List<XElement>() : Root.Descendants().Where(e => id_of(e) != null).ToList();
-				UI = new RibbonUI(this);
+				UI = new RibbonUI(host);
 			}
 		}
 
+		/// <summary>As in Office, one add-in's IRibbonUI refreshes all of that add-in's loaded ribbons.</summary>
 		sealed class RibbonUI : IRibbonUI
 		{
-			readonly LoadedRibbon _ribbon;
+			readonly RibbonHost _host;
 
-			internal RibbonUI(LoadedRibbon ribbon)
+			internal RibbonUI(RibbonHost host)
 			{
-				_ribbon = ribbon;
+				_host = host;
 			}
 
 			public void Invalidate()
 			{
-				_ribbon.AllStale = true;
+				foreach (LoadedRibbon ribbon in _host._ribbons.Values)
+				{
+					ribbon.AllStale = true;
+				}
 			}
 
 			public void InvalidateControl(string ControlID)
 			{
-				_ribbon.Stale.Add(ControlID);
+				foreach (LoadedRibbon ribbon in _host._ribbons.Values)
+				{
+					ribbon.Stale.Add(ControlID);
+				}
 			}
 		}
 
