@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
@@ -10,6 +11,7 @@ using SevenZip;
 using Seal.General;
 using EvriLio.Accessor;
 using EvriLio.Logic.Attacher;
+using EvriLio.Ribbons;
 
 namespace EvriLio
 {
@@ -18,10 +20,15 @@ namespace EvriLio
     /// </summary>
     public partial class BizLogic
     {
-        /// <summary>The mail of the window whose ribbon holds the control.</summary>
+        /// <summary>
+        /// The mail of the window whose ribbon holds the control; for the explorer's compose-tools
+        /// buttons, the reply written inside that explorer.
+        /// </summary>
         private ItemInterfaceAccessor mail_accessor(IRibbonControl control)
         {
-            ItemInterfaceAccessor accessor = CurrentItemAccessor(control?.Context);
+            ItemInterfaceAccessor accessor = control != null && TagDefinitions.AttacherExplorerComposeToolsGroup.Buttons.ContainsKey(control.Id)
+                ? ExplorerWrappers.FirstOrDefault(w => w.Explorer == control.Context)?.InlineResponseAccessor as ItemInterfaceAccessor
+                : CurrentItemAccessor(control?.Context);
             if (accessor == null)
             {
                 MessageBox.Show(tr("Select a mail first."), Title, MessageBoxButtons.OK);

@@ -124,11 +124,15 @@ namespace OutlookHost
                     case "forward":
                         var original = Selected();
                         Current = command == "reply" ? original.Reply() : original.Forward();
-                        if (Current != null)
+                        if (Current != null && rest == "inline")
+                        {
+                            Outlook.OutlookStandIn.RespondInline(App.ActiveExplorer(), Current);
+                        }
+                        else if (Current != null)
                         {
                             Current.Display();
                         }
-                        Console.WriteLine(Current == null ? "cancelled" : command + " opened");
+                        Console.WriteLine(Current == null ? "cancelled" : command + " opened" + (rest == "inline" ? " inline" : ""));
                         break;
                     case "list":
                         var folder = rest.Length == 0 ? App.ActiveExplorer().CurrentFolder : Folder(rest);
@@ -155,7 +159,7 @@ namespace OutlookHost
                         break;
                     case "help":
                         Console.WriteLine("new | to|cc|bcc ADDRESS | subject TEXT | body TEXT | attach PATH | drop PATH... | send"
-                            + " | receive FROM SUBJECT [PATH...] | folder NAME | select N | reply | forward | list [FOLDER] | show [N]"
+                            + " | receive FROM SUBJECT [PATH...] | folder NAME | select N | reply [inline] | forward [inline] | list [FOLDER] | show [N]"
                             + " | ribbon RIBBONID | click CONTROLID [RIBBONID] | quit");
                         break;
                     default:

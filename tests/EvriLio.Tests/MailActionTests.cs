@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using EvriLio.Logic;
 using Microsoft.Office.Core;
@@ -54,11 +55,11 @@ namespace EvriLio.Tests
         }
 
         /// <summary>Save and open into a new folder the folder dialog starts at; the dialogs' texts.</summary>
-        static List<string> save_open(AddinHost host, string folder)
+        static List<string> save_open(AddinHost host, string folder, string id = "btnSaveOpen")
         {
             Directory.CreateDirectory(folder);
             host.Logic.localSettings.Data.AttacherOption.PreviousSelectFolder = folder;
-            return click(host, "btnSaveOpen");
+            return click(host, id);
         }
 
         [Fact]
@@ -94,6 +95,27 @@ namespace EvriLio.Tests
                 save_open(host, folder);
                 Assert.True(File.Exists(Path.Combine(folder, "report.zip")));
                 Assert.False(File.Exists(Path.Combine(folder, "draft.txt")));
+            }
+        }
+
+        [Fact]
+        public void SaveOpen_TheComposeToolsButtonActsOnTheReplyWrittenInsideTheExplorer()
+        {
+            using (var host = new AddinHost())
+            {
+                receive_zip(host, licensed: false);
+                var reply = ((Outlook.MailItem)host.App.ActiveExplorer().Selection[1]).Reply();
+                reply.Attachments.Add(host.TempFile("draft.txt", "the draft"), Outlook.OlAttachmentType.olByValue, Type.Missing, Type.Missing);
+                Outlook.OutlookStandIn.RespondInline(host.App.ActiveExplorer(), reply);
+
+                string folder = Path.Combine(host.ConfigHome, "saved");
+                save_open(host, folder, "btnSaveOpen2");
+                Assert.Equal(new[] { "draft.txt" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+                save_open(host, folder);
+                Assert.Equal(new[] { "draft.txt", "report.zip" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+
+                reply.Close(Outlook.OlInspectorClose.olDiscard);
+                Assert.Contains("Select a mail first.", click(host, "btnSaveOpen2"));
             }
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for Outlook: the host's side of it. Not part of Outlook's object model — it is what the
 // host (the example, the tests) uses to start the stand-in and to do what in Outlook would come
 // from outside the add-in: mail arriving, distribution lists in the address book, the user
-// selecting items in the explorer.
+// selecting items in the explorer, writing a reply inside it.
 using System;
 using Microsoft.Office.Interop.Outlook.StandIn;
 
@@ -69,6 +69,13 @@ namespace Microsoft.Office.Interop.Outlook
 		{
 			var e = explorer as ExplorerObject ?? throw new ArgumentException("Not the Outlook stand-in's explorer.", nameof(explorer));
 			e.select(items ?? new object[0]);
+		}
+
+		/// <summary>The user writes the mail (a Reply() or Forward()) inside the explorer: InlineResponse is raised, and InlineResponseClose once it is sent or closed.</summary>
+		public static void RespondInline(Explorer explorer, MailItem mail)
+		{
+			var e = explorer as ExplorerObject ?? throw new ArgumentException("Not the Outlook stand-in's explorer.", nameof(explorer));
+			e.respond_inline(mail as MailItemObject ?? throw new ArgumentException("Not the Outlook stand-in's mail.", nameof(mail)));
 		}
 	}
 }

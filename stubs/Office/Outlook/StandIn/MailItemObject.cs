@@ -27,6 +27,8 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 		AddressEntryObject _sender;
 		Account _account;
 		InspectorObject _inspector;
+		/// <summary>The explorer the mail is being written inside, if any.</summary>
+		internal ExplorerObject InlineExplorer;
 
 		ItemEvents_10_OpenEventHandler _open;
 		ItemEvents_10_CloseEventHandler _close;
@@ -197,7 +199,7 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 			close(SaveMode, true);
 		}
 
-		/// <summary>Raises Close (cancellable unless the mail was just sent), saves on olSave, closes its inspector.</summary>
+		/// <summary>Raises Close (cancellable unless the mail was just sent), saves on olSave, closes its inspector or its inline response.</summary>
 		internal void close(OlInspectorClose save_mode, bool cancellable)
 		{
 			bool cancel = false;
@@ -214,6 +216,7 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 			{
 				App.InspectorsObject.close(_inspector);
 			}
+			InlineExplorer?.inline_closed();
 		}
 
 		public void Save()
@@ -262,7 +265,7 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 			}
 			store_in(App.SessionObject.folder(OlDefaultFolders.olFolderSentMail));
 			Saved = true;
-			if (InspectorOpen)
+			if (InspectorOpen || InlineExplorer != null)
 			{
 				close(OlInspectorClose.olDiscard, false);
 			}

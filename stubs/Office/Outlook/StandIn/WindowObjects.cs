@@ -1,5 +1,6 @@
 // Stand-in for Outlook's windows (in memory, nothing drawn): the Explorer (current folder,
-// selection, position and size) and the Inspectors that show one item each, with their events.
+// selection, the response written inside it, position and size) and the Inspectors that show
+// one item each, with their events.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,6 +11,7 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 	{
 		FolderObject _folder;
 		internal readonly List<object> SelectedItems = new List<object>();
+		internal MailItemObject InlineItem;
 
 		ExplorerEvents_10_ActivateEventHandler _activate;
 		ExplorerEvents_10_DeactivateEventHandler _deactivate;
@@ -94,6 +96,23 @@ namespace Microsoft.Office.Interop.Outlook.StandIn
 			SelectedItems.Clear();
 			SelectedItems.AddRange(items);
 			ComEvents.Raise(_selectionChange, h => h());
+		}
+
+		/// <summary>The user writes the mail inside the explorer (InlineResponse); one open there before is discarded.</summary>
+		internal void respond_inline(MailItemObject mail)
+		{
+			InlineItem?.close(OlInspectorClose.olDiscard, false);
+			InlineItem = mail;
+			mail.InlineExplorer = this;
+			ComEvents.Raise(_inlineResponse, h => h(mail));
+		}
+
+		/// <summary>The mail written inside the explorer was sent or closed (InlineResponseClose).</summary>
+		internal void inline_closed()
+		{
+			InlineItem.InlineExplorer = null;
+			InlineItem = null;
+			ComEvents.Raise(_inlineResponseClose, h => h());
 		}
 
 		public void raise_activate() => ComEvents.Raise(_activate, h => h());
