@@ -118,7 +118,7 @@ namespace Seal.General
             name_part = name;
 
             Regex r = new Regex(regMailStyle, RegexOptions.IgnoreCase);
-            Match m = r.Match(name);
+            Match m = r.Match(name ?? string.Empty);
             if (m.Success)
             {
                 if ((2 < m.Groups.Count) && IsMailAddress(m.Groups[2].Value))

@@ -69,19 +69,21 @@ namespace Seal.General
 
                     foreach (byte b in quoteBytes)
                     {
-                        if (!quoteHeader && 76 - 3 < linecount)
+                        if (!quoteHeader && 76 - 4 < linecount)
                         {
                             bool blank = false;
                             work.WriteByte((byte)'=');
-                            if (b == (byte)'\x09' || b == (byte)'\x20')
-                            {
-                                work.WriteByte(hexChars[(b & 0xF0) >> 4]);
-                                work.WriteByte(hexChars[(b & 0x0F)]);
-                                blank = true;
-                            }
                             work.WriteByte((byte)'\x0D');
                             work.WriteByte((byte)'\x0A');
                             linecount = 0;
+                            if (b == (byte)'\x09' || b == (byte)'\x20')
+                            {
+                                work.WriteByte((byte)'=');
+                                work.WriteByte(hexChars[(b & 0xF0) >> 4]);
+                                work.WriteByte(hexChars[(b & 0x0F)]);
+                                linecount = 3;
+                                blank = true;
+                            }
 
                             if (blank)
                             {
@@ -149,7 +151,7 @@ namespace Seal.General
             try
             {
                 byte[] data = decode(quotedString, false);
-                result = encoding.GetString(data);
+                result = (data == null) ? null : encoding.GetString(data);
             }
             catch (Exception ex)
             {

@@ -26,7 +26,7 @@ namespace Seal.General
         public const uint SEE_MASK_NOZONECHECKS = 0x00800000;
         public const uint SEE_MASK_WAITFORINPUTIDLE = 0x02000000;
         public const uint SEE_MASK_FLAG_LOG_USAGE = 0x04000000;
-        public const uint SEE_MASK_FLAG_HINST_IS_SITE = 0x00000001;
+        public const uint SEE_MASK_FLAG_HINST_IS_SITE = 0x08000000;
 
         public const uint SW_HIDE = 0;
         public const uint SW_SHOWNORMAL = 1;

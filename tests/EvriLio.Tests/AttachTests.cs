@@ -57,6 +57,30 @@ namespace EvriLio.Tests
 		}
 
 		[Fact]
+		public void Attach_WhoseCompressionIsCancelled_LeavesNoAttachment()
+		{
+			using (var host = new AddinHost())
+			{
+				host.Logic.globalSettings.Data.Attachment.ArchiveType.Value = EArchiveType.ZIP;
+				var mail = host.NewMail();
+				// the user's Cancel on the compression dialog while it runs
+				EventHandler<SevenZip.FileNameEventArgs> cancel = (s, e) =>
+					((Button)Dialogs.Find(Application.OpenForms.OfType<FormCompressor>().Single(), "btnCancel")).PerformClick();
+				host.Logic.Archiver.FileCompressionStarted += cancel;
+				try
+				{
+					Assert.Empty(Dialogs.Answer(Compressing, () => Attach(mail, host.TempFile("report.txt", "the report"))));
+				}
+				finally
+				{
+					host.Logic.Archiver.FileCompressionStarted -= cancel;
+				}
+
+				Assert.Equal(0, mail.Attachments.Count);
+			}
+		}
+
+		[Fact]
 		public void Attach_WithCryptZipAndTemplate_OpensWithTheGeneratedPasswordOnly()
 		{
 			using (var host = new AddinHost())

@@ -22,12 +22,14 @@ namespace EvriLio.Tests
         [Fact]
         public void QuotedPrintable_EscapesAndBreaksLines_AndRoundTrips()
         {
-            string text = "日本語 a=b " + new string('x', 100);
-            string encoded = QuotedPrintable.Encode(text, Encoding.UTF8);
-
-            Assert.StartsWith("=E6=97=A5=E6=9C=AC=E8=AA=9E a=3Db ", encoded);
-            Assert.All(encoded.Split(new[] { "\r\n" }, StringSplitOptions.None), line => Assert.True(line.Length <= 76));
-            Assert.Equal(text, QuotedPrintable.Decode(encoded, Encoding.UTF8));
+            Assert.StartsWith("=E6=97=A5=E6=9C=AC=E8=AA=9E a=3Db ", QuotedPrintable.Encode("日本語 a=b ", Encoding.UTF8));
+            // a blank and an escaped byte where the line is full
+            foreach (string text in new[] { "日本語 a=b " + new string('x', 100), new string('x', 74) + " tail", "x" + new string('é', 40) })
+            {
+                string encoded = QuotedPrintable.Encode(text, Encoding.UTF8);
+                Assert.All(encoded.Split(new[] { "\r\n" }, StringSplitOptions.None), line => Assert.True(line.Length <= 76));
+                Assert.Equal(text, QuotedPrintable.Decode(encoded, Encoding.UTF8));
+            }
         }
 
         [Fact]
@@ -118,6 +120,7 @@ namespace EvriLio.Tests
         [InlineData("Taro (taro@example.com)", "other@example.com", "Taro (taro@example.com)", "Taro")]
         [InlineData("Taro (not an address)", "taro@example.com", "Taro (not an address) (taro@example.com)", "Taro (not an address)")]
         [InlineData("", "taro@example.com", "taro@example.com", "")]
+        [InlineData(null, "taro@example.com", "taro@example.com", null)]
         public void BuildDisplayName_KeepsOrComposes(string name, string mail, string expected, string expectedNamePart)
         {
             string name_part = null;

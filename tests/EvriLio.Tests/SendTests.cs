@@ -214,7 +214,7 @@ namespace EvriLio.Tests
         }
 
         [Fact]
-        public void InhibitLimits_WithoutTheWarningWindow_ShowOneBoxEach_AndStopTheSend()
+        public void InhibitLimits_WithoutTheWarningWindow_ShowOneBoxEach_AndStopTheSend_WithOrWithoutTheConfirmWindow()
         {
             using (var host = licensed())
             {
@@ -224,6 +224,10 @@ namespace EvriLio.Tests
                 global.Inspection.AttachmentFiles.Value = new SecInspection.SWarningSet(true, 0, SecInspection.EWarningBehavior.INHIBIT);
                 var mail = mail_with_password(host, "Hello", "a@alpha.com");
 
+                Assert.Equal(new[] { "Addresses outside of group are over the limit.", "Attachment files are over the maximum count." }, send(mail));
+                Assert.False(mail.Sent);
+
+                global.CheckerOption.UseConfirmWindow.Value = true;
                 Assert.Equal(new[] { "Addresses outside of group are over the limit.", "Attachment files are over the maximum count." }, send(mail));
                 Assert.False(mail.Sent);
             }

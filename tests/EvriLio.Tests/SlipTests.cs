@@ -38,18 +38,16 @@ namespace EvriLio.Tests
         }
 
         [Fact]
-        public void MailerAddinHeader_OnSend_TakesTheTaggedPartOut()
+        public void MailerAddinHeader_OnSend_ReplacesThisAddinsEntry()
         {
             using (var host = licensed())
             {
                 var mail = host.NewMail("Hi", "Hello", "a@example.com");
-                host.AccessorOf(mail).SaveExtraHeader(MailerAddinHeader.Header, "X-Mailer-Addin 0.9,Other 2.0");
+                host.AccessorOf(mail).SaveExtraHeader(MailerAddinHeader.Header, "EvriLio 0.9,Other 2.0");
                 send(mail);
 
                 string value = new ItemInterface(host.Logic, mail).LoadExtraHeader(MailerAddinHeader.Header);
-                Assert.StartsWith("EvriLio ", value);
-                Assert.DoesNotContain("X-Mailer-Addin", value);
-                Assert.EndsWith("Other 2.0", value);
+                Assert.Equal("EvriLio " + host.Logic.AddinVersion + ",Other 2.0", value);
             }
         }
 

@@ -111,6 +111,9 @@ namespace EvriLio.Accessor
 					if ( need_resume_handler ) {
 						setAttachmentDelegates();
 					}
+					if ( Cancel ) {
+						return;
+					}
 
 					CryptHeader.Save(this);
 					// Records that an archive was attached at least once.
@@ -163,6 +166,7 @@ namespace EvriLio.Accessor
 						FormAttachmentType ft = new FormAttachmentType(logic, linfo.RunType, logic.globalSettings.Locked);
 						ft.SetAttachmentTypes( arcType );
 						DialogResult dr = ft.ShowDialog();
+						ft.Dispose();
 						if ( dr == DialogResult.Cancel ) {
 							Cancel = true;
 							return EArchiveType.NORMAL;
@@ -213,6 +217,7 @@ namespace EvriLio.Accessor
 
 				FormConfirmPassword fp = new FormConfirmPassword ( logic, linfo.RunType, logic.globalSettings.Locked, passmask, passagain, genbtn );
 				DialogResult dr = fp.ShowDialog();
+				fp.Dispose();
 				if ( dr == DialogResult.Cancel ) {
 					return false;
 				}
@@ -241,6 +246,11 @@ namespace EvriLio.Accessor
                 string zipFilePath = null;
                 string errmsg = null;
                 if (ChangeAttachmentToZip(handle, Logic.AppWorkPath, attachment, arcType, ref zipFilePath, ref errmsg) != 0) {
+                    if (!String.IsNullOrEmpty(errmsg)) {
+                        System.Windows.Forms.MessageBox.Show(errmsg, logic.Title, System.Windows.Forms.MessageBoxButtons.OK);
+                    }
+                    // The file is not attached as it is when it could not be archived.
+                    Cancel = true;
                     return;
                 }
                 try {

@@ -158,6 +158,9 @@ namespace EvriLio.Accessor
 				}
 				_createdInfoHeader.CreatedStoreEntryId = (mapiFolder == null) ? null : mapiFolder.StoreID;
 				_createdInfoHeader.CreatedFolderEntryId = (mapiFolder == null) ? null : mapiFolder.EntryID;
+				if (mapiFolder != null) {
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(mapiFolder);
+				}
 			}
 			return _createdInfoHeader;
 		}
@@ -780,8 +783,9 @@ namespace EvriLio.Accessor
 		}
 
 		/// <summary>
-		/// With the warning window on, it shows one form; otherwise it shows a message box per bit
-		/// only when the confirm window is off, because the confirm window shows them later.
+		/// With the warning window on, it shows one form; otherwise it shows a message box per bit,
+		/// for warnings only when the confirm window is off, because the confirm window shows them
+		/// later. Inhibits stop the send before the confirm window, so their boxes always show.
 		/// </summary>
 		private bool showWarnings(uint bits, MessageBoxButtons buttons)
 		{
@@ -795,7 +799,7 @@ namespace EvriLio.Accessor
 				return (wp.ShowDialog() != DialogResult.Cancel);
 			}
 
-			if (!logic.globalSettings.Data.CheckerOption.UseConfirmWindow.Value) {
+			if (!logic.globalSettings.Data.CheckerOption.UseConfirmWindow.Value || buttons == MessageBoxButtons.OK) {
 				if ((bits != 0) && !CheckLicenseGuard(ELicenseType.BUSINESS_PACK)) {
 					return false;
 				}

@@ -260,6 +260,7 @@ namespace EvriLio.Accessor
 				finally
 				{
 					if (ins != null) Marshal.ReleaseComObject(ins);
+					if (recipients != null) Marshal.ReleaseComObject(recipients);
 				}
 				if (next_item_accessor == null)
 				{
@@ -505,6 +506,8 @@ namespace EvriLio.Accessor
 			}
 			g.Dispose();
 			img.Dispose();
+			brush.Dispose();
+			font.Dispose();
 
 			// 添付ファイルに挿入
 			Outlook.Attachments attachments = null;

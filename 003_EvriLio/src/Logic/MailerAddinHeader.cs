@@ -41,16 +41,16 @@ namespace EvriLio.Logic
             {
                 if (!String.IsNullOrEmpty(value))
                 {
-                    // The tag is matched ignoring case, and the span up to the next comma is
-                    // passed to Remove.
-                    int start_tag_pos = value.IndexOf(MailerAddinHeader.Header
+                    // This add-in's entry is matched ignoring case, and the span up to and
+                    // including the next comma is passed to Remove.
+                    int start_tag_pos = value.IndexOf(this.Logic.AddinFileNode + " "
                                                     , StringComparison.OrdinalIgnoreCase);
                     if (0 <= start_tag_pos)
                     {
                         int end_tag_pos = value.IndexOf(',', start_tag_pos);
                         if (start_tag_pos < end_tag_pos)
                         {
-                            value = value.Remove(start_tag_pos, end_tag_pos - start_tag_pos);
+                            value = value.Remove(start_tag_pos, end_tag_pos - start_tag_pos + 1);
                         }
                         else
                         {

@@ -139,6 +139,8 @@ namespace EvriLio.Settings
                 {
                     Logger?.traceLog("license working :Update license timeouted.");
                     ErrorMessage = "Update license timeouted.";
+                    GSettings.CheckNeedUpdateFinished -= onCheckNeedUpdateFinished;
+                    GSettings.UpdateFinished -= onUpdateFinished;
                     AbortExit();
                 }
             }

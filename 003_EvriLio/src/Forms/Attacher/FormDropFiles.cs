@@ -142,6 +142,7 @@ namespace EvriLio.Forms.Attacher
                             logic.attachFileList(ItemAccessor, isSecure, fileName, formAttachFiles.FileNames);
 						}
 					}
+					formAttachFiles.Dispose();
 				}
 			}
 			catch (System.Exception ex)

@@ -157,7 +157,8 @@ namespace EvriLio.Forms.Attacher {
                 style = style | FontStyle.Bold;
             }
 
-            dlg.Font = new Font(il.Font, (float)il.Point, style);
+            Font font = new Font(il.Font, (float)il.Point, style);
+            dlg.Font = font;
             dlg.FontMustExist = true;
             dlg.AllowVerticalFonts = true;
             dlg.ShowColor = false;
@@ -173,6 +174,8 @@ namespace EvriLio.Forms.Attacher {
                     LToSendPassword.Bold = dlg.Font.Bold;
                 }
             }
+            font.Dispose();
+            dlg.Dispose();
         }
 
         private void cbAnotherMail_CheckedChanged(object sender, EventArgs e) {

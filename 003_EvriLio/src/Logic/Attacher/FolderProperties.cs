@@ -153,6 +153,10 @@ namespace EvriLio.Logic.Attacher
                                 folder_entry_id = upper_folder(ref ifolder, nest);
                                 ++nest;
                             }while (folder_entry_id != null);
+                            if (0 < nest && ifolder != null)
+                            {
+                                Marshal.ReleaseComObject(ifolder);
+                            }
                         }
                     }
                 }
@@ -206,6 +210,10 @@ namespace EvriLio.Logic.Attacher
                 if (folder != null)
                 {
                     return folder.EntryID;
+                }
+                if (o != null)
+                {
+                    Marshal.ReleaseComObject(o);
                 }
             }
             catch

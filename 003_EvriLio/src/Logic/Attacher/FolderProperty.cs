@@ -38,9 +38,10 @@ namespace EvriLio.Logic.Attacher
                 if (AutoGenerate != right.AutoGenerate) return false;
                 if (ConfirmPassword != right.ConfirmPassword) return false;
                 if (InsertPasswordType != right.InsertPasswordType) return false;
-                if (PreviousFolder == null || right.PreviousFolder == null) return false;
-                if (MakingTemplate == null || right.MakingTemplate == null) return false;
+                if (PreviousFolder != right.PreviousFolder) return false;
+                if (MakingTemplate != right.MakingTemplate) return false;
                 if (ChangeFileExtension != right.ChangeFileExtension) return false;
+                if (FileExtension != right.FileExtension) return false;
 
                 return true;
             }

@@ -92,7 +92,7 @@ namespace EvriLio.Logic.Attacher
             {
                 DateTime fileTime = System.IO.File.GetLastWriteTime(FileName);
                 fileTime = DateTime.Parse(fileTime.ToString());
-                if (LastWriteTime <= fileTime)
+                if (DateTime.Parse(LastWriteTime.ToString()) <= fileTime)
                 {
                     return true;
                 }
@@ -131,7 +131,11 @@ namespace EvriLio.Logic.Attacher
                         {
                             string entry_str = SavedInfo.StringEncoder.Decode(encoded);
                             var info = new SavedInfo();
-                            info.FromString(entry_str);
+                            if (!info.FromString(entry_str))
+                            {
+                                result = false;
+                                break;
+                            }
                             SavedFileList.Add(info);
                         }
                         catch
@@ -182,6 +186,7 @@ namespace EvriLio.Logic.Attacher
             catch (Exception ex)
             {
                 string message = ex.Message;
+                result = false;
             }
 
             return result;
