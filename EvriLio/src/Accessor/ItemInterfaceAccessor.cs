@@ -1,113 +1,814 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
-
 using System.Windows.Forms;
-using System.Drawing;
-
-using Seal.Win32;
-using SsSettings;
-
-using SsOutlook;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
-using EvriLio.Logic;
-using EvriLio.Settings;
-using SsCommon;
-using System.Runtime.InteropServices;
+using Sealed;
+using Seal.Win32;
 
+using SsCommon;
+using SsOutlook;
+using SsSettings;
+using EvriLio.Forms;
+using EvriLio.Logic;
+using EvriLio.Logic.Attacher;
+using System.Collections.Generic;
+using EvriLio.Settings;
+using EvriLio.Settings.Checker;
+using EvriLio.Settings.Checker.Global;
+using EvriLio.Forms.Checker;
+using EvriLio.Forms.Common;
+using EvriLio.Forms.Attacher;
 
 namespace EvriLio.Accessor
 {
-    /// <summary>
-    /// 送信時の処理
-    /// </summary>
     public partial class ItemInterfaceAccessor : ItemEventAccessor
     {
-		/// <summary>
-		/// Runs the attachment half of sending: blocks mail that mentions attachments but has none,
-		/// then inserts the zip password and records the crypt header. Always returns true, so a
-		/// failure here never stops the send; only cancel does.
-		/// </summary>
-		private bool attacherItemSend( BizLogic logic, ref bool cancel )
-        {
-			bool ret = true;
-			Outlook.MailItem next_mail = null;
+		// もっとも高いライセンスが使用された場合に、常にそのライセンスが
+		// 使われるようにする
+		private ELicenseType AllowedLicenseType;
+
+		// extra information
+		internal EvriLio.Logic.MailItemInfoHeader BizInfoHeader;
+		internal EvriLio.Logic.MailerAddinHeader AddinHeader;
+		internal PasswordInfoHeader CryptHeader;
+
+		public ItemInterfaceAccessor(BizLogic logic, object item)
+			: base(logic, item)
+		{
+			BizInfoHeader = new EvriLio.Logic.MailItemInfoHeader(logic);
+			BizInfoHeader.Load(this);
+			AddinHeader = new EvriLio.Logic.MailerAddinHeader(logic);
+			CryptHeader = new PasswordInfoHeader(logic);
+		}
+		#region attacher members
+		// PASSWORD
+		private GeneratedPassword _PasswordInfo = null;
+
+		// CREATED INFORMATION
+		private CreatedInfoHeader _createdInfoHeader = null;
+
+		private FolderProperties _folderProperties = null;
+
+		// SAVED INFORMATION
+		internal SavedInfoHeader _savedInfoHeader;
+
+		private CryptAttachProperty _attachmentProperty;
+		#endregion
+
+		// ADDRESS STATISTICS
+		protected Nullable<int> _Outsiders = null;
+		protected Nullable<int> _Insiders = null;
+		protected Nullable<int> _TotalAddresses = null;
+		protected List<string> _OutsideDomains = null;
+
+		// CHECKER
+		private List<string> outToCcDomains;
+		private List<string> outBccDomains;
+
+		#region Properties
+		public GeneratedPassword PasswordInfo {
+			get {
+				return getPasswordInfo();
+			}
+			private set {
+				setPasswordInfo(value);
+			}
+		}
+
+		public CreatedInfoHeader CreatedInfoHeader {
+			get {
+				return getCreatedInfoHeader();
+			}
+		}
+
+		public FolderProperties FolderProperties {
+			get {
+				return getFolderProperties();
+			}
+		}
+
+		public CryptAttachProperty AttachmentProperty {
+			get {
+				return getAttachmentProperty(true);
+			}
+		}
+
+		//  AddinItemIDを作成する
+		private string createAddinItemID()
+		{
+			string ID = "1";
 			try {
-				// A false result or a cancel from the no-attachment check ends processing before
-				// any password mail is built.
-				ret = checkNoAttachmentFiles( logic, ref cancel);
-				if ( !ret || cancel ) {
-					return ret;
+				ID = System.Guid.NewGuid().ToString();
+			}
+			catch {
+				// Failed create GUID
+			}
+			return ID;
+		}
+
+		protected override void OnClose(ref bool Cancel)
+		{
+			base.OnClose(ref Cancel);
+		}
+		#endregion
+
+		/// <summary>
+		/// Remembers the highest licence type seen, so that later checks on this item use at least
+		/// that type.
+		/// </summary>
+		public LicenseInfo CheckLicense()
+		{
+			LicenseInfo info = ((BizLogic)Logic).CheckLicense();
+			if (info.Enabled) {
+				if (AllowedLicenseType < info.RunType) {
+					AllowedLicenseType = info.RunType;
 				}
-				// パスワード挿入（通知用メール作成）
-				string mail = null;
-				string name = null;
-				string domain = "";
-				// The sender's domain is used for the message id of the password mail and is saved
-				// in the crypt header; it stays empty when the From address has no '@' or cannot
-				// be parsed.
-				ret = Globals.getNameAndAddr( From, out mail, out name);
+				info.RunType = AllowedLicenseType;
+			}
+
+			return info;
+		}
+		/// <summary>
+		/// Queries the licence only when the cached type is below the one needed, and raises the
+		/// cache on success.
+		/// </summary>
+		public bool CheckLicenseGuard(ELicenseType need_run_type)
+		{
+			bool ret = true;
+			if (AllowedLicenseType < need_run_type) {
+				ret = ((BizLogic)Logic).CheckLicenseGuard(need_run_type) != null;
 				if (ret) {
-					int pos = mail.IndexOf('@');
-					if (0 < pos) {
-						domain = mail.Substring(pos + 1);
+					AllowedLicenseType = need_run_type;
+				}
+			}
+			return ret;
+		}
+		/// <summary>
+		/// Created once and records the store and folder ids of the explorer's current folder at
+		/// that time. Both ids are null when there is no current folder.
+		/// </summary>
+		private CreatedInfoHeader getCreatedInfoHeader()
+		{
+			if (_createdInfoHeader == null) {
+				_createdInfoHeader = new CreatedInfoHeader();
+				Outlook.MAPIFolder mapiFolder = null;
+				if (Logic.CurrentExplorer != null) {
+					mapiFolder = Logic.CurrentExplorer.CurrentFolder;
+				}
+				_createdInfoHeader.CreatedStoreEntryId = (mapiFolder == null) ? null : mapiFolder.StoreID;
+				_createdInfoHeader.CreatedFolderEntryId = (mapiFolder == null) ? null : mapiFolder.EntryID;
+				if (mapiFolder != null) {
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(mapiFolder);
+				}
+			}
+			return _createdInfoHeader;
+		}
+
+		private FolderProperties getFolderProperties()
+		{
+			BizLogic logic = Logic as BizLogic;
+			if (logic != null && _folderProperties == null && CreatedInfoHeader != null) {
+				string storeID = CreatedInfoHeader.CreatedStoreEntryId;
+				string folderId = CreatedInfoHeader.CreatedFolderEntryId;
+
+				if (storeID != null && folderId != null) {
+					AccountInformation account = logic.AccountList.GetAccountForStore(storeID);
+					if (account != null) {
+						_folderProperties = new FolderProperties(Logic, account);
 					}
 				}
-				// insertPassword sets next_mail only when a separate password mail was created;
-				// otherwise the password goes into this mail.
-				insertPassword(logic, Subject, AttachFiles, mail, domain, ref next_mail);
-
-				CryptHeader.Domain = domain;
-				CryptHeader.From = From;
-				CryptHeader.PictureFileName = logic.localSettings.Data.ToSendPassword.PictureFileName;
-				CryptHeader.Save(this);
-
-				Logic.DebugLog("ItemInterfaceAccessor::attacherItemSend finished");
 			}
-			catch (Exception ex) {
-				Logic.ErrorLog("ItemInterfaceAccessor::attacherItemSend exception :" + ex.Message);
+			return _folderProperties;
+		}
+
+		private FolderProperty getFolderProperty(bool recurcive)
+		{
+			FolderProperty fpr = null;
+			if (FolderProperties != null) {
+				bool found = false;
+				string storeID = CreatedInfoHeader.CreatedStoreEntryId;
+				string folderId = CreatedInfoHeader.CreatedFolderEntryId;
+				if (storeID != null && folderId != null) {
+					fpr = FolderProperties.getFolderProperty(storeID, folderId, ref found, recurcive);
+				}
 			}
-			finally {
-				// Runs even when an exception was logged above, so a password mail that was
-				// already created is still sent or shown.
-				if (next_mail != null)
-				{
-					if (AttachmentProperty.AutoSend && PasswordInfo != null)
-					{
-						// ファイルサイズによるディレイを試みる
-						int delay = 0;
-						int ms_per_mb = AttachmentProperty.DelayPasswordMailPerMB;
-						if (ms_per_mb > 0)
-						{
-							// 送信ファイルサイズが大きいほど遅らせるためのディレイを計算
-							delay = (int)(MailSize * ms_per_mb / 1000000) + 1;
+			return fpr;
+		}
+		/// <summary>
+		/// Cached on first use, so later changes to the folder settings do not reach this item. The
+		/// recurcive argument is not used; the folder lookup always recurses.
+		/// </summary>
+		private CryptAttachProperty getAttachmentProperty(bool recurcive)
+		{
+			if (_attachmentProperty == null) {
+				_attachmentProperty = new CryptAttachProperty(Logic as BizLogic, getFolderProperty(true));
+			}
+			return _attachmentProperty;
+		}
+
+		//-------------------------------------------------------
+		//	Send Item Processing
+		//	OnSetupFromItem
+		//
+		protected override void OnSetupFromItem(ItemEventAccessor item_accessor, EResponseType response_type, ref bool cancel)
+		{
+			BizLogic logic = Logic as BizLogic;
+			// 返信引用も更新する
+			if (response_type == EResponseType.REPLY) {
+				// A reply is threaded to this mail through In-Reply-To.
+				item_accessor.InReplyTo = MessageId;
+
+				if (logic.globalSettings.Data.AttacherOption.SingleReplyCheck.Value) {
+					int recipientsCount = getRecipientsCount();
+					if (1 < recipientsCount) {
+						if (MessageBox.Show(
+							Logic.tr("Single reply from multiple addresses mail") + System.Environment.NewLine
+							+ Logic.tr("Are you sure to continue sending this mail?")
+							, Logic.Title, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes) {
+							cancel = true;
+							return;
 						}
-						Logic.TraceLog("Auto send next mail");
-						try
-						{
-							if (delay != 0)
-							{
-								DateTime dt = DateTime.Now;
-								dt = dt.AddSeconds(delay);
-								next_mail.DeferredDeliveryTime = dt;
+					}
+				}
+			}
+			else if (response_type == EResponseType.FORWARD) {
+				if (PasswordInfo != null && CryptHeader != null) {
+					ItemInterfaceAccessor subItem = item_accessor as ItemInterfaceAccessor;
+					if (subItem != null) {
+						// A forward inherits the password and crypt header so the forwarded
+						// archive can still be opened; From is taken from the new item.
+						subItem.PasswordInfo = new GeneratedPassword(PasswordInfo.FullPassword, PasswordInfo.RandomText);
+						PasswordInfoHeader subHeader = new PasswordInfoHeader(logic);
+						subHeader.AddinName = CryptHeader.AddinName;
+						subHeader.Domain = CryptHeader.Domain;
+						subHeader.Extension = CryptHeader.Extension;
+						subHeader.From = item_accessor.From;
+						subHeader.FullPassword = PasswordInfo.FullPassword;
+						subHeader.NotifyPassword = PasswordInfo.RandomText;
+						subHeader.PictureFileName = CryptHeader.PictureFileName;
+						subHeader.Version = CryptHeader.Version;
+
+						subItem.CryptHeader = subHeader;
+						subItem.CryptHeader.Save(subItem);
+					}
+				}
+            }
+		}
+		//-------------------------------------------------------
+		public string MeltPassword( int attachment_index ) {
+			if(_savedInfoHeader == null) {
+				_savedInfoHeader = new SavedInfoHeader();
+				_savedInfoHeader.Load(this);
+			}
+            SavedInfo si = _savedInfoHeader.Find(attachment_index, false);
+            string pass = null;
+            if (si != null) {
+                pass = si.Password;
+            }
+            if ( string.IsNullOrEmpty( pass ) && PasswordInfo != null ) {
+                pass = PasswordInfo.FullPassword;
+            }
+            return pass;
+		}
+		public void cleanupPasswordProperty()
+		{
+			_PasswordInfo = null;
+		}
+		/// <summary>
+		/// Loaded lazily from the item's crypt header. A load failure leaves the value null, so the
+		/// next access tries again.
+		/// </summary>
+		protected GeneratedPassword getPasswordInfo()
+		{
+			if (_PasswordInfo == null) {
+				try {
+					if (CryptHeader == null) {
+						CryptHeader = new PasswordInfoHeader(Logic as BizLogic);
+					}
+					CryptHeader.Load(this);
+					_PasswordInfo = new GeneratedPassword(CryptHeader.FullPassword, CryptHeader.NotifyPassword);
+				}
+				catch (Exception) {
+					_PasswordInfo = null;
+				}
+			}
+			return _PasswordInfo;
+		}
+		protected void setPasswordInfo(GeneratedPassword value)
+		{
+			try {
+				_PasswordInfo = value;
+				if (CryptHeader == null) {
+					CryptHeader = new PasswordInfoHeader(Logic as BizLogic);
+				}
+				CryptHeader.FullPassword = value.FullPassword;
+				// The notified password falls back to the full password when no random text
+				// exists.
+				CryptHeader.NotifyPassword = (string.IsNullOrEmpty(value.RandomText) ? value.FullPassword : value.RandomText);
+			}
+			catch (Exception) {
+			}
+		}
+
+		private bool enableAttachZip()
+		{
+			bool enable = (ItemType == EItemType.Mail);
+			if ( !enable ) {
+				if ( ItemType == EItemType.Reply ) {
+					enable = true;
+				}
+			}
+			return enable;
+		}
+
+		internal string getPreviosFolder(SavedInfo saved_info, bool default_only)
+		{
+			BizLogic logic = Logic as BizLogic;
+			string folder = null;
+			if (saved_info != null && saved_info.FileName != null) {
+				folder = Path.GetDirectoryName(saved_info.FileName);
+			}
+			if (string.IsNullOrEmpty(folder)) {
+				folder = logic.getDefaultPreviousFolder();
+				if (logic.localSettings.Data.AttacherOption.FolderAssociation) {
+					FolderProperty fp = getFolderProperty(true);
+					string previous_folder = (fp != null) ? fp.PreviousFolder : null;
+					if (Directory.Exists(previous_folder)) {
+						folder = previous_folder;
+					}
+				}
+			}
+			return folder;
+		}
+		internal void setPreviosFolder(string folder)
+		{
+			BizLogic logic = Logic as BizLogic;
+			logic.setDefaultPreviousFolder(folder);
+			if (logic.localSettings.Data.AttacherOption.FolderAssociation) {
+				Outlook.MAPIFolder sendFolder = null;
+				try {
+					if (FolderProperties != null) {
+						sendFolder = Logic.CurrentExplorer.CurrentFolder;
+						FolderProperties.setPreviousFolder(sendFolder, folder, true);
+					}
+				}
+				catch (Exception exp) {
+					Logic.ErrorLog(exp.Message);
+				}
+				finally {
+					if (sendFolder != null) {
+						System.Runtime.InteropServices.Marshal.ReleaseComObject(sendFolder);
+					}
+				}
+			}
+		}
+		#region ItemSendEvent
+		// 送信時イベント
+		//
+		internal void ItemSend(ref bool cancel)
+		{
+			BizLogic logic = Logic as BizLogic;
+			logic.DebugLog("ItemInterfaceAccessor::ItemSend() start");
+			bool ret = true;
+			// checker
+			if (ret && !cancel) {
+				ret = checkerItemSend( logic, ref cancel );
+			}
+			// attacher
+			if (ret && !cancel) {
+				ret = attacherItemSend( logic, ref cancel );
+			}
+			// other
+			if (ret && !cancel) {
+				logic.DebugLog("ItemInterfaceAccessor::saving extra headers");
+				// attach extra properties
+				BizInfoHeader.Save(this );
+				AddinHeader.Save(this );
+			}
+		}
+		#endregion
+		#region AddressCount
+		public int Outsiders {
+			get {
+				return getOutsiders();
+			}
+		}
+
+		public List<string> OutsideDomains {
+			get {
+				return getOutsideDomains();
+			}
+		}
+
+		public int TotalAddresses {
+			get {
+				return getTotalAddresses();
+			}
+		}
+
+		// CHECKER
+		public uint Inhibits { get; private set; }
+		public uint Warnings { get; private set; }
+		//-------------------------------------------------------
+		//	Send Item Processing
+		//	OnItemSend
+		//
+		private bool checkerItemSend(BizLogic logic, ref bool cancel)
+		{
+			bool ret = true;
+			if (!CheckLicenseGuard(ELicenseType.BUSINESS_PACK)) {
+				return false; ;
+			}
+
+			ResetRecipientsProperties();
+			ChangedAttachmentsProperies();
+
+			analyzeRecipients();
+
+			// 禁止 Prohivition
+			//
+			if (!(ret = prohivitionCheck())) {
+				cancel = true;
+				return ret;
+			}
+
+			// 自動Bcc
+			//
+			if (outToCcDomains != null && 1 < outToCcDomains.Count) {
+				if (!moveToBcc(Groups)) {
+					cancel = true; //送信キャンセル
+					return true;
+				}
+			}
+
+			// 警告 Warning
+			Inhibits = 0;
+			Warnings = 0;
+			uint inhibits = 0;
+			uint warnings = 0;
+			if (!warningCheck(ref inhibits, ref warnings)) {
+				cancel = true;  //送信キャンセル
+				return true;
+			}
+			Inhibits = inhibits;
+			Warnings = warnings;
+
+			// 警告ウインドウ
+			//
+			if (logic.globalSettings.Data.CheckerOption.UseConfirmWindow.Value) {
+				LicenseInfo linfo = logic.CheckLicense();
+				FormConfirmSending cs = new FormConfirmSending(logic, linfo.RunType, logic.globalSettings.Locked, this);
+				if (cs.ShowDialog() != DialogResult.OK) {
+					cancel = true;  //送信キャンセル
+					return true;
+				}
+			}
+
+			// Delay
+
+			int delay = (0 < Outsiders) ? logic.globalSettings.Data.ConfirmSending.OuterDelay.Value
+					: logic.globalSettings.Data.ConfirmSending.InnerDelay.Value;
+			if (0 < delay) {
+				setDelay(delay);
+			}
+
+			return ret;
+		}
+
+		/// <summary>
+		/// Moves outside To and Cc recipients to Bcc, depending on the setting. Returns false only
+		/// when the user picks Cancel. Unsendable recipients and existing Bcc recipients are left
+		/// alone.
+		/// </summary>
+		private bool moveToBcc(List<string> groups)
+		{
+			BizLogic logic = Logic as BizLogic;
+			if (logic.globalSettings.Data.ConfirmSending.AutoBcc.Value == SecConfirmSending.EAutoBcc.NONE) {
+				return true;
+			}
+			if (logic.globalSettings.Data.ConfirmSending.AutoBcc.Value == SecConfirmSending.EAutoBcc.CONFIRM) {
+				DialogResult dr = MessageBox.Show(logic.tr("The email has multiple domains.") + System.Environment.NewLine
+					+ logic.tr("Are you sure to move the outside recipients to Bcc ?"), logic.Title,
+					MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+
+				if (dr == DialogResult.Cancel) {
+					return false;
+				}
+				else if (dr == DialogResult.No) {
+					return true;
+				}
+			}
+
+			bool updated = false;
+			Outlook.Recipients recipients = null;
+			List<string> extra = new List<string>();
+			try {
+				recipients = getRecipients();
+				foreach (Outlook.Recipient recipient in recipients) {
+					bool fUpdated = false;
+					Outlook.AddressEntry entry = null;
+					Outlook.AddressEntries members = null;
+					try {
+						try {
+							if (!recipient.Sendable) {
+								Logic.TraceLog(string.Format("Sendable false recipient : {0} \n", recipient.Address));
+								continue;
+							}
+							if (recipient.Type != (int)Outlook.OlMailRecipientType.olTo
+								&& recipient.Type != (int)Outlook.OlMailRecipientType.olCC) {
+								continue;
+							}
+
+							string addr = recipient.Address;
+							try {
+								entry = recipient.AddressEntry;
+								if (entry != null) {
+									members = entry.Members;
+								}
+							}
+							catch {
+								members = null;
+							}
+							// For a distribution list, the whole list moves to Bcc when any nested
+							// member is outside.
+							if (members != null) {
+								if (HasOuterDomain(members, groups, ref extra)) {
+									recipient.Type = (int)Outlook.OlMailRecipientType.olBCC;
+									fUpdated = true;
+									Logic.TraceLog(logic.tr("Recipient entries changed to Bcc"));
+								}
+							}
+							else {
+								string mail = null;
+								string name = null;
+								GetMailAndNameFromRecipients(recipient, out mail, out name);
+								if (!new MailAddressDetail(Logic, mail, name, addr, entry, groups, ref extra).isFamily()) {
+									recipient.Type = (int)Outlook.OlMailRecipientType.olBCC;
+									fUpdated = true;
+									Logic.TraceLog(string.Format(logic.tr("Recipient [{0}] changed to Bcc"), mail));
+								}
 							}
 						}
-						catch
-						{
-							Logic.ErrorLog("Failed to send next mail");
+						catch (Exception ex) {
+							Logic.TraceLog("analyzeRecipients ocuured exception : " + ex.Message);
 						}
-						// Send is called even when setting the deferred time failed, so the
-						// password mail then goes out without a delay.
-						next_mail.Send();
-						Logic.TraceLog("Finished send next mail delayed by " + delay.ToString() + " sec");
 					}
-					else
-					{
-						// Without auto send, the password mail is shown to the user instead of
-						// being sent.
-						logic.DelayedDisplay(next_mail);
+					finally {
+						if (fUpdated) {
+							updated = true;
+							try {
+								recipient.Resolve();
+							}
+							catch (Exception ex) {
+								Logic.ErrorLog("Failed to resolve recipient : " + ex.Message);
+							}
+						}
+						if (members != null) {
+							System.Runtime.InteropServices.Marshal.ReleaseComObject(members);
+						}
+						if (entry != null) {
+							System.Runtime.InteropServices.Marshal.ReleaseComObject(entry);
+						}
+						// Every enumerated recipient is released, including those skipped with
+						// continue.
+						System.Runtime.InteropServices.Marshal.ReleaseComObject(recipient);
+					}
+				}
+			}
+			finally {
+				if (updated) {
+					try {
+						recipients.ResolveAll();
+					}
+					catch (Exception exp) {
+						Logic.ErrorLog("Failed to resolve recipients : " + exp.Message);
+					}
+				}
+				if (recipients != null) {
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(recipients);
+				}
+				if (updated) {
+					 // Recipient counts are rebuilt after the changes so that later checks see the
+					 // new To, Cc and Bcc.
+					 ResetRecipientsProperties();
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Recurses into nested lists and returns true at the first outside member. An exception is
+		/// logged and counts as no outside member.
+		/// </summary>
+		private bool HasOuterDomain(Outlook.AddressEntries members, List<string> groups, ref List<string> outsideDomains)
+		{
+			bool hasOuterDomain = false;
+			try {
+				foreach (Outlook.AddressEntry entry in members) {
+					Outlook.AddressEntries subMembers = null;
+					try {
+						// メンバーのメンバーがいるか
+						try {
+							subMembers = entry.Members;
+						}
+						catch {
+							subMembers = null;
+						}
+						if (subMembers != null) {
+							// メンバーのメンバーがいるなら、再帰処理
+							hasOuterDomain = HasOuterDomain(subMembers, groups, ref outsideDomains);
+							if (hasOuterDomain) {
+								return hasOuterDomain;
+							}
+						}
+						else {
+							// メンバーがいないなら、自分をチェックする
+							string mail = null;
+							string name = null;
+							if (!new MailAddressDetail(Logic, mail, name, entry.Name, entry, groups, ref outsideDomains).isFamily()) {
+								return true;
+							}
+						}
+					}
+					finally {
+						if (subMembers != null) {
+							System.Runtime.InteropServices.Marshal.ReleaseComObject(subMembers);
+						}
+						System.Runtime.InteropServices.Marshal.ReleaseComObject(entry);
+					}
+				}
+			}
+			catch (Exception exp) {
+				Logic.ErrorLog("failed function recursiveRecipients :" + exp.Message);
+			}
+			return false;
+		}
+		//--------------------------------------------------------------
+		// 禁止単語チェック
+		//
+		private bool prohivitionCheck()
+		{
+			BizLogic logic = Logic as BizLogic;
+			bool doCheck = false;
+			if (SecInspection.EProhibitiveCheck.NO_CHECK
+			!= logic.globalSettings.Data.Inspection.Prohibitive.Value) {
+				doCheck = (null != logic.globalSettings.Data.Inspection.ProhibitiveWords.Value);
+				doCheck = doCheck && (0 < logic.globalSettings.Data.Inspection.ProhibitiveWords.Value.Count);
+
+				if (logic.globalSettings.Data.Inspection.Prohibitive.Value == SecInspection.EProhibitiveCheck.OUTSIDE_GROUPS) {
+					doCheck = (0 < Outsiders);
+				}
+			}
+
+			if (doCheck)
+			if (!doCheckProhivitive()) {
+				MessageBox.Show(Logic.tr("The mail has some prohivitive words"), logic.Title,
+					MessageBoxButtons.OK);
+				return false;
+			}
+
+			return true;
+		}
+
+
+		/// <summary>
+		/// Returns false at the first banned word found in the subject, body or an attachment file
+		/// name, using an ordinal, case-sensitive match.
+		/// </summary>
+		private bool doCheckProhivitive()
+		{
+			List<byte[]> utf8strCollection = (Logic as BizLogic).globalSettings.Data.Inspection.ProhibitiveWords.Value;
+			if (utf8strCollection == null) {
+				return true;
+			}
+			foreach (byte[] utf8str in utf8strCollection) {
+				string str = System.Text.Encoding.UTF8.GetString(utf8str);
+				// メール件名
+				if (!string.IsNullOrEmpty(Subject) && (0 <= Subject.IndexOf(str))) {
+					return false;
+				}
+				// メール本文
+				if (!string.IsNullOrEmpty(Body) && (0 <= Body.IndexOf(str))) {
+					return false;
+				}
+				// 添付ファイル
+				if (AttachFiles != null) {
+					foreach (AttachFileInfo attachInfo in AttachFiles) {
+						if (string.IsNullOrEmpty(attachInfo.FileName)) {
+							continue;
+						}
+						if (0 <= attachInfo.FileName.IndexOf(str)) {
+							return false;
+						}
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Each limit sets one bit: 0 total addresses, 1 outside addresses, 2 outside domains, 3
+		/// attachment count, 4 mail size in KB (Limit * 1024 bytes). Any inhibit bit blocks
+		/// sending; warnings need the user's OK.
+		/// </summary>
+		private bool warningCheck(ref uint inhibits, ref uint warnings)
+		{
+			BizLogic logic = Logic as BizLogic;
+			if (logic.globalSettings.Data.Inspection.TotalAddresses.Value != null && logic.globalSettings.Data.Inspection.TotalAddresses.Value.Enabled) {
+				if (logic.globalSettings.Data.Inspection.TotalAddresses.Value.Limit < TotalAddresses) {
+					if (logic.globalSettings.Data.Inspection.TotalAddresses.Value.WarningBehavior == SecInspection.EWarningBehavior.INHIBIT) {
+						inhibits |= (1 << 0);
+					}
+					else if (logic.globalSettings.Data.Inspection.TotalAddresses.Value.WarningBehavior == SecInspection.EWarningBehavior.WARNING) {
+						warnings |= (1 << 0);
+					}
+				}
+			}
+			if (logic.globalSettings.Data.Inspection.OuterAddresses.Value != null && logic.globalSettings.Data.Inspection.OuterAddresses.Value.Enabled) {
+				if (logic.globalSettings.Data.Inspection.OuterAddresses.Value.Limit < Outsiders) {
+					if (logic.globalSettings.Data.Inspection.OuterAddresses.Value.WarningBehavior == SecInspection.EWarningBehavior.INHIBIT) {
+						inhibits |= (1 << 1);
+					}
+					else if (logic.globalSettings.Data.Inspection.OuterAddresses.Value.WarningBehavior == SecInspection.EWarningBehavior.WARNING) {
+						warnings |= (1 << 1);
+					}
+				}
+			}
+			if (logic.globalSettings.Data.Inspection.OuterDomains.Value != null && logic.globalSettings.Data.Inspection.OuterDomains.Value.Enabled) {
+				if (OutsideDomains != null) {
+					if (logic.globalSettings.Data.Inspection.OuterDomains.Value.Limit < OutsideDomains.Count) {
+						if (logic.globalSettings.Data.Inspection.OuterDomains.Value.WarningBehavior == SecInspection.EWarningBehavior.INHIBIT) {
+							inhibits |= (1 << 2);
+						}
+						else if (logic.globalSettings.Data.Inspection.OuterDomains.Value.WarningBehavior == SecInspection.EWarningBehavior.WARNING) {
+							warnings |= (1 << 2);
+						}
+					}
+				}
+			}
+			if (logic.globalSettings.Data.Inspection.AttachmentFiles.Value != null && logic.globalSettings.Data.Inspection.AttachmentFiles.Value.Enabled) {
+				if (AttachFiles != null) {
+					if (logic.globalSettings.Data.Inspection.AttachmentFiles.Value.Limit < AttachFiles.Count) {
+						if (logic.globalSettings.Data.Inspection.AttachmentFiles.Value.WarningBehavior == SecInspection.EWarningBehavior.INHIBIT) {
+							inhibits |= (1 << 3);
+						}
+						else if (logic.globalSettings.Data.Inspection.AttachmentFiles.Value.WarningBehavior == SecInspection.EWarningBehavior.WARNING) {
+							warnings |= (1 << 3);
+						}
+					}
+				}
+			}
+			if (logic.globalSettings.Data.Inspection.MailSize.Value != null && logic.globalSettings.Data.Inspection.MailSize.Value.Enabled) {
+				if ((logic.globalSettings.Data.Inspection.MailSize.Value.Limit * 1024) < (int)(MailSize)) {
+					if (logic.globalSettings.Data.Inspection.MailSize.Value.WarningBehavior == SecInspection.EWarningBehavior.INHIBIT) {
+						inhibits |= (1 << 4);
+					}
+					else if (logic.globalSettings.Data.Inspection.MailSize.Value.WarningBehavior == SecInspection.EWarningBehavior.WARNING) {
+						warnings |= (1 << 4);
+					}
+				}
+			}
+
+			if (inhibits != 0) {
+				showWarnings(inhibits, MessageBoxButtons.OK);
+				return false;
+			}
+			if (warnings != 0)
+				if (!showWarnings(warnings, MessageBoxButtons.OKCancel)) {
+					return false;
+				}
+
+			return true;
+		}
+
+		/// <summary>
+		/// With the warning window on, it shows one form; otherwise it shows a message box per bit,
+		/// for warnings only when the confirm window is off, because the confirm window shows them
+		/// later. Inhibits stop the send before the confirm window, so their boxes always show.
+		/// </summary>
+		private bool showWarnings(uint bits, MessageBoxButtons buttons)
+		{
+			BizLogic logic = Logic as BizLogic;
+			if (logic.globalSettings.Data.CheckerOption.UseWarningWindow.Value) {
+				if ((bits != 0) && !CheckLicenseGuard(ELicenseType.BUSINESS_PACK)) {
+					return false;
+				}
+				FormWarnings wp = new FormWarnings(Logic as BizLogic, ELicenseType.BUSINESS_PACK, bits,
+					(buttons == MessageBoxButtons.OKCancel));
+				return (wp.ShowDialog() != DialogResult.Cancel);
+			}
+
+			if (!logic.globalSettings.Data.CheckerOption.UseConfirmWindow.Value || buttons == MessageBoxButtons.OK) {
+				if ((bits != 0) && !CheckLicenseGuard(ELicenseType.BUSINESS_PACK)) {
+					return false;
+				}
+				// Goes through the bits from 0x1 to 0x10; Cancel on any box stops the send.
+				for (uint x = 1; x <= 1 << 4; x <<= 1) {
+					if ((bits & x) != 0) {
+						if (MessageBox.Show(warningMessage(x), logic.Title, buttons) == DialogResult.Cancel) {
+							return false;
+						}
 					}
 				}
 			}
@@ -115,432 +816,178 @@ namespace EvriLio.Accessor
 			return true;
 		}
 
-		//
-		// 添付ファイル無しメールの送信を抑止
-		//
-		private bool checkNoAttachmentFiles( BizLogic logic, ref bool cancel )
+		/// <summary>
+		/// Only the lowest set bit is described, so callers pass a single bit.
+		/// </summary>
+		private string warningMessage(uint bits)
 		{
-			bool ret = true;
+			BizLogic logic = Logic as BizLogic;
+			string message = "";
+			if ((bits & 0x0001) != 0) {
+				message = logic.tr("Total addresses are over the limit.");
+			}
+			else if ((bits & 0x0002) != 0) {
+				message = logic.tr("Addresses outside of group are over the limit.");
+			}
+			else if ((bits & 0x0004) != 0) {
+				message = logic.tr("Domains outside of group are over the limit.");
+			}
+			else if ((bits & 0x0008) != 0) {
+				message = logic.tr("Attachment files are over the maximum count.");
+			}
+			else if ((bits & 0x0010) != 0) {
+				message = logic.tr("Mail size is over the limit.");
+			}
+
+			return message;
+		}
+
+		private void setDelay(int delay)
+		{
 			try {
-				if ( logic.localSettings != null && logic.localSettings.Data != null
-					&& logic.localSettings.Data.Attachment != null && logic.localSettings.Data.Attachment.CheckNoAttachment
-					&& !this.BizInfoHeader.PassMail
-					&& logic.localSettings.Data.Attachment.CheckAttachmentsWords != null
-					&& this.AttachFiles.Count == 0 )
-				{
-					// 添付なしとなるメールにマッチするキーワードを本文/件名の中から探す
-					logic.DebugLog("ItemInterfaceAccessor::checking attachment words");
-					bool find = false;
-					String Subject = this.Subject;
-					String Body = this.Body;
-					// Keywords are stored as UTF-8 bytes. The first match in either the subject or
-					// the body ends the search.
-					foreach (byte[] utf8str in logic.localSettings.Data.Attachment.CheckAttachmentsWords)
-					{
-						string str = Encoding.UTF8.GetString(utf8str);
-						if ( !string.IsNullOrEmpty(Subject) ) {
-							if ( (find = 0 <= Subject.IndexOf(str)) ) {
-								break;
-							}
-						}
-						if ( !string.IsNullOrEmpty(Body) ) {
-							if ( (find = 0 <= Body.IndexOf(str)) ) {
-								break;
-							}
-						}
-					}
-					if (find)
-					{
-						Logic.DebugLog("ItemInterfaceAccessor::attachment words exists");
-						if (MessageBox.Show(Logic.tr("Mail text has some check words, and there is no attachment files.") + Environment.NewLine
-							+ Logic.tr("Are you sure to continue sending this mail?")
-							, logic.Title, MessageBoxButtons.YesNo) != DialogResult.Yes)
-						{
-							cancel = true;
-						}
-					}
-				}
+				DateTime time = DateTime.Now;
+				time = time.AddMinutes(delay);
+				DeferredDeliveryTime = time;
 			}
 			catch (Exception exp) {
-				logic.ErrorLog(exp.Message);
-				ret = false;
+				Logic.ErrorLog(exp.Message);
 			}
-			return ret;
+		}
+
+        private int getOutsiders()
+        {
+            if (_TotalAddresses == null)
+            {
+                analyzeRecipients();
+            }
+            return (_Outsiders == null) ? 0 : (int)_Outsiders;
+        }
+
+        private List<string> getOutsideDomains()
+        {
+            if (_TotalAddresses == null)
+            {
+                analyzeRecipients();
+            }
+            return _OutsideDomains;
+        }
+
+        private int getTotalAddresses()
+        {
+            if (_TotalAddresses == null)
+            {
+                analyzeRecipients();
+            }
+            return (_TotalAddresses == null) ? 0 : (int)_TotalAddresses;
+        }
+        #endregion
+
+		// インナーまたはアウターの判定
+		//	Total Addresses, Inner/Outside Addresses, Outside Domains
+		//
+		private void analyzeRecipients()
+		{
+			outToCcDomains = new List<string>();
+			outBccDomains = new List<string>();
+			int insiders;
+			int outsiders;
+			int total_ddresses;
+			insiders = outsiders = 0;
+			total_ddresses = RecipientsAnalyzer(ToList, ref insiders, ref outsiders, ref outToCcDomains);
+			total_ddresses += RecipientsAnalyzer(CcList, ref insiders, ref outsiders, ref outToCcDomains);
+			total_ddresses += RecipientsAnalyzer(BccList, ref insiders, ref outsiders, ref outBccDomains);
+			_OutsideDomains = new List<string>(outToCcDomains);
+			_OutsideDomains.AddRange(outBccDomains);
+
+			_Insiders = insiders;
+			_Outsiders = outsiders;
+			_TotalAddresses = total_ddresses;
+		}
+
+		private int RecipientsAnalyzer(List<MailAddressDetail> list, ref int insiders, ref int outsiders,
+			ref List<string> outDomains)
+		{
+			int count = 0;
+			if (list != null) {
+				foreach (MailAddressDetail recipient in list) {
+					if (isInGroup(recipient.Mail, ref outDomains)) {
+						insiders++;
+					}
+					else {
+						outsiders++;
+					}
+					count++;
+				}
+			}
+			return count;
 		}
 
 		/// <summary>
-		/// A password is inserted only when a method is configured, a full password exists, and at
-		/// least one attachment ends in .zip or in the configured replacement extension
-		/// (case-insensitive).
+		/// メールアドレスが groups か other かの判定と outDomains への外部ドメイン登録
 		/// </summary>
-		internal void insertPassword(BizLogic logic, string subject, List<AttachFileInfo> attachFiles, string mail, string domain, ref Outlook.MailItem next_mail)
-        {
-			Logic.DebugLog("ItemInterfaceAccessor::checking insert password");
-			if ( this.AttachmentProperty.InsertPasswordType != Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.NONE
-				&& this.PasswordInfo != null && !string.IsNullOrEmpty(this.PasswordInfo.FullPassword)
-				&& attachFiles != null && 0 < attachFiles.Count)
-            {
-				bool do_insert = false;
-				String ext;
-				foreach( AttachFileInfo file in attachFiles ) {
-					ext = Path.GetExtension(file.FileName);
-					if ( 0 == String.Compare(ext, ".zip", true)) {
-						do_insert = true;
+		/// <param name="mail"></param>
+		/// <param name="outDomains"></param>
+		/// <returns></returns>
+		private bool isInGroup(string mail, ref List<string> outDomains)
+		{
+			bool in_group = false;
+			if (!string.IsNullOrEmpty(mail)) {
+				// With no '@', n is -1 and the whole address is treated as the domain.
+				int n = mail.IndexOf('@');
+				string mail_domain = mail.Substring(n + 1);
+				if (!string.IsNullOrEmpty(mail_domain)) {
+					in_group = isGroupDomain(mail_domain, Groups);
+					if (!in_group) {
+						appendOutsideDomain(mail_domain, ref outDomains);
+					}
+				}
+			}
+			return in_group;
+		}
+
+		/** 
+		* 
+		* 指定したドメインがグループに含まれるか調べる
+		* 
+		* \param[in] mail_domain  ドメイン
+		* \param[in] groupDomains グループのドメイン
+		* 
+		* \retval TRUE  指定したドメインはグループに含まれる
+		* \retval FALSE 指定したドメインはグループに含まれない
+		*/
+		private bool isGroupDomain(string mail_domain, List<string> groupDomains)
+		{
+			bool in_group = false;
+			// 追加ドメイン対応
+			if (groupDomains != null) {
+				foreach (string group_domain in groupDomains) {
+					// The group itself or a subdomain of it, ignoring case: a group "example.com"
+					// matches "sub.example.com" but not "notexample.com".
+					if (string.Equals(mail_domain, group_domain, StringComparison.OrdinalIgnoreCase)
+						|| mail_domain.EndsWith("." + group_domain, StringComparison.OrdinalIgnoreCase)) {
+						in_group = true;
 						break;
 					}
-					if ( this.AttachmentProperty.ChangeFileExtension && !string.IsNullOrEmpty(this.AttachmentProperty.FileExtension)
-						&& 0 == string.Compare( ext, "." + this.AttachmentProperty.FileExtension.TrimStart('.'), true)) {
-						do_insert = true;
-						break;
-					}
-				}
-				if ( do_insert ) {
-					doInsertPassword(logic, subject, mail, domain, ref next_mail);
 				}
 			}
+			return in_group;
 		}
 
-		// パスワードを挿入する
-		//
-		internal void doInsertPassword( BizLogic logic, string Subject, string mail, string domain, ref Outlook.MailItem next_mail  )
+		/// <summary>
+		/// 外部ドメインの登録 重複は登録しない
+		/// </summary>
+		/// <param name="mail_domain"></param>
+		private void appendOutsideDomain(string mail_domain, ref List<string> outsideDomainList)
 		{
-			Logic.DebugLog("ItemInterfaceAccessor::insert password");
-			// 続けてメールを送信する準備
-			ItemInterfaceAccessor next_item_accessor = null;
-			if (AttachmentProperty.NextMail)
-			{
-				Outlook.Inspector ins = null;
-				Outlook.Recipients recipients = null;
-
-				try
-				{
-					Outlook.MailItem mi = CreateAccountMail( logic, this );
-					if (mi != null)
-					{
-						// 次のメールに引き継ぐ情報の作成
-						next_item_accessor = Logic.CreateManagingAccessor(mi) as ItemInterfaceAccessor;
-						if (next_item_accessor == null)
-						{
-							throw new Exception("Failed to create new accessor");
-						}
-						// 件名
-						next_item_accessor.Subject = makeSubject(logic, Subject);
-						// 宛先
-						recipients = getRecipients();
- 						next_item_accessor.setRecipients(recipients);
-						// PassMail marks the follow-up as the password mail, which also makes the
-						// no-attachment keyword check skip it.
-						next_item_accessor.BizInfoHeader.PassMail = true;
-						next_item_accessor.BizInfoHeader.Save(next_item_accessor);
-						// ThreadTopic
-						String ThreadTopic = this.ThreadTopic;
-						if (!String.IsNullOrEmpty(ThreadTopic))
-						{
-							next_item_accessor.ThreadTopic = ThreadTopic;
-						}
-						// ThreadIndex
-						String ThreadIndex = this.ThreadIndex;
-						if (!String.IsNullOrEmpty(ThreadIndex))
-						{
-							next_item_accessor.ThreadIndex = ThreadIndex;
-						}
-						// The follow-up's In-Reply-To points at a new Message-ID given to this
-						// mail, so clients thread the two together.
-						this.MessageId = this.CreateMessageId(mail, domain);
-						next_item_accessor.InReplyTo = this.MessageId;
-
-
-						next_mail = mi;
-					}
-				}
-				catch (Exception ex)
-				{
-					Logic.ErrorLog(ex.Message);
-				}
-				finally
-				{
-					if (ins != null) Marshal.ReleaseComObject(ins);
-					if (recipients != null) Marshal.ReleaseComObject(recipients);
-				}
-				if (next_item_accessor == null)
-				{
-					Logic.ErrorLog("Failed to create next mail");
-					MessageBox.Show(Logic.tr("Failed to create next mail"), Logic.tr("Error"));
+			bool existed = false;
+			foreach (string domain in outsideDomainList) {
+				if (domain == mail_domain) {
+					existed = true;
+					break;
 				}
 			}
-            // When no follow-up mail could be made, the password is inserted into the original
-            // mail instead.
-            ItemInterfaceAccessor item_accessor = (next_item_accessor != null) ? next_item_accessor : this;
-
-			if (item_accessor != null)
-			{
-				string notify_password = PasswordInfo.RandomText;
-				bool notify_full_password = AttachmentProperty.NotifyFullPassword;
-				// RandomText is sent unless it is empty or the full password is configured to be
-				// notified.
-				if (String.IsNullOrEmpty(notify_password) || notify_full_password)
-				{
-					notify_password = PasswordInfo.FullPassword;
-				}
-
-				if (AttachmentProperty.InsertPasswordType == Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.INSERT_BODY)
-				{
-					doInsertPasswordToBody(logic, item_accessor, notify_password);
-				}
-				else if (AttachmentProperty.InsertPasswordType == Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType.APPEND_PICTURE)
-				{
-					doInsertPasswordByPicture(logic, item_accessor, notify_password);
-				}
-			}
-		}
-
-		// 続けて送信するメールを作成する？
-		//
-		private Outlook.MailItem CreateAccountMail(BizLogic logic, ItemInterfaceAccessor item_accessor)
-		{
-			Outlook.Items items = null;
-			Outlook.MAPIFolder drafts_folder = null;
-			Outlook.MAPIFolder parent = null;
-			Outlook.Store store = null;
-			Outlook.MailItem mi = null;
-			try
-			{
-				Outlook.Explorer ex = Logic.CurrentExplorer.Explorer;
-				parent = ex.CurrentFolder;
-				if (parent != null)
-				{
-					store = parent.Store;
-					if (store != null)
-		            {
-						drafts_folder = store.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderDrafts);
-						if (drafts_folder != null)
-						{
-							items = drafts_folder.Items;
-							if (items != null)
-							{
-								mi = items.Add(Outlook.OlItemType.olMailItem) as Outlook.MailItem;
-							}
-						}
-					}
-				}
-			}
-			catch (Exception ex)
-			{
-				Logic.ErrorLog("Could not create new mail : " + ex.Message);
-			}
-			finally
-			{
-				if (items != null) Marshal.ReleaseComObject(items);
-				if (drafts_folder != null) Marshal.ReleaseComObject(drafts_folder);
-				if (store != null) Marshal.ReleaseComObject(store);
-				if (parent != null) Marshal.ReleaseComObject(parent);
-			}
-			return mi;
-		}
-
-		// 続けて送信するメールを作成する？
-		//
-		private Outlook.MailItem CreateReplyMail(BizLogic logic, ItemInterfaceAccessor item_accessor)
-		{
-			Outlook.MailItem mi = null;
-			try
-			{
-				Outlook.AddressEntry sender = item_accessor.getSender();
-				Outlook.Account send_using_account = item_accessor.getSendUsingAccount();
-				mi = item_accessor.Reply();
-				if (mi != null)
-				{
-					SsOutlook.ItemInterface item = new SsOutlook.ItemInterface(this.Logic, mi);
-					item.setSender(sender);
-					item.setSendUsingAccount(send_using_account);
-				}
-			}
-			catch (Exception ex)
-			{
-				Logic.ErrorLog("Could not create new reply mail : " + ex.Message);
-			}
-			return mi;
-		}
-
-		// 件名の作成
-		//
-		private string makeSubject(BizLogic logic, string subject)
-		{
-			byte[] subject_fmt_utf8 = AttachmentProperty.Subject;
-			string subject_fmt = "";
-			try
-			{
-				subject_fmt = Encoding.UTF8.GetString(subject_fmt_utf8);
-				if (subject_fmt == null)
-				{
-					subject_fmt = "";
-				}
-			}
-			catch
-			{
-				subject_fmt = "";
-			}
-			return subject_fmt.Replace("%s", subject);
-		}
-
-		// 本文にパスワード挿入
-		private void doInsertPasswordToBody(BizLogic logic, ItemInterfaceAccessor item, string password)
-		{
-			// 挿入する文言
-			byte[] insert_format_utf8 = AttachmentProperty.InsertFormat;
-			string insert_format = "$p";
-			try
-			{
-				insert_format = Encoding.UTF8.GetString(insert_format_utf8);
-				if (String.IsNullOrEmpty(insert_format))
-				{
-					insert_format = "$p";
-				}
-			}
-			catch
-			{
-				insert_format = "$p";
-			}
-			string insertion_text = insert_format.Replace("$p", password);
-			int insert_pos = 0;
-			string body = item.Body;
-			Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition effective_position
-					= AttachmentProperty.InsertPasswordPosition;
-
-			// シグネチャエンジンでの挿入ポイントの特定
-			if (effective_position == Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition.EIPP_SIGNATURE)
-			{
-				// When no signature marker is found, the no-signature setting decides the
-				// position. If that setting is also "signature", the text goes to the top.
-				if ((insert_pos = findSignature(logic, body)) < 0)
-				{
-					// シグネチャがない
-					effective_position = AttachmentProperty.InsertPasswordNoSigunature;
-					if (effective_position == Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition.EIPP_SIGNATURE)
-					{
-						effective_position = Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition.EIPP_TOP;
-					}
-				}
-			}
-			string new_body;
-			// 位置に従って、本文編集
-			if (effective_position == Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition.EIPP_BOTTOM)
-			{
-				// ポイントの終端に追加
-				new_body = String.IsNullOrEmpty(body) ? insertion_text : body + insertion_text;
-			}
-			else
-			{
-				// ポイント
-				if (insert_pos < 0)
-				{
-					insert_pos = 0;
-				}
-				// With the signature position, the text goes right before the first occurrence of
-				// the marker.
-				new_body = String.IsNullOrEmpty(body) ? insertion_text : body.Insert(insert_pos, insertion_text);
-			}
-			item.Body = new_body;
-		}
-
-		// シグネチャエンジンの特定文字列探索
-		//  -1: 見つからなかった
-		private int findSignature(BizLogic logic, string body)
-		{
-			byte[] signature_utf8 = AttachmentProperty.Signature;
-			string signature = Encoding.UTF8.GetString(signature_utf8);
-			if (string.IsNullOrEmpty(signature))
-			{
-				return -1;
-			}
-
-			if (string.IsNullOrEmpty(body))
-			{
-				return -1;
-			}
-
-			return body.IndexOf(signature);
-		}
-
-		// パスワードを画像化してアタッチ
-		//
-		private void doInsertPasswordByPicture(BizLogic logic, ItemInterfaceAccessor item, string password)
-		{
-			// パスワードを画像化する
-			string save_png = AttachmentProperty.PictureFileName;
-			// パスワードから描画用のデータを作成
-			string font_name = AttachmentProperty.Font;
-			bool bold = AttachmentProperty.Bold;
-			bool italic = AttachmentProperty.Italic;
-			double point = AttachmentProperty.Point;
-			FontStyle fontstyle = FontStyle.Regular;
-			if (bold)
-			{
-				fontstyle |= FontStyle.Bold;
-			}
-			if (italic)
-			{
-				fontstyle |= FontStyle.Italic;
-			}
-			Font font = new Font(font_name, (float)point, fontstyle);
-
-			// 文字列の描画に必要なサイズを求めるための Bitmap/Graphics
-			Bitmap img_size = new Bitmap(1000, 300);
-			Graphics g_size = Graphics.FromImage(img_size);
-			SizeF password_size = g_size.MeasureString(password, font);
-			float width = password_size.Width + 40;
-			float height = password_size.Height + 40;
-			img_size.Dispose();
-			g_size.Dispose();
-
-			// 文字列の描画ために必要なサイズの Bitmap/Graphics を作成
-			Bitmap img = new Bitmap((int)width, (int)height);
-			Graphics g = Graphics.FromImage(img);
-			Brush brush = new SolidBrush(Color.Red);
-			g.DrawString(password, font, brush, 20, 20);
-
-			String saveFileName = WinFunc.MakePath(null, Logic.AppWorkPath, save_png, null);
-			// Through a stream: GDI+ under Mono takes the path as it is, without MONO_IOMAP.
-			using (FileStream png = File.Create(saveFileName)) {
-				img.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-			}
-			g.Dispose();
-			img.Dispose();
-			brush.Dispose();
-			font.Dispose();
-
-			// 添付ファイルに挿入
-			Outlook.Attachments attachments = null;
-			try
-			{
-				attachments = item.getAttachments();
-				// Attachment events are switched off while the image is added so that
-				// OnBeforeAttachmentAdd does not try to zip it, then switched back on.
-				bool need_resume_handler = OnAttachmentEventsHandled;
-				if (need_resume_handler)
-				{
-					item.resetAttachmentDelegates();
-				}
-				attachments.Add(
-					saveFileName,	// Source:IN
-					Outlook.OlAttachmentType.olByValue,	// Type:IN
-					System.Type.Missing,					// Position:IN
-					System.Type.Missing);					// DisplayName:IN
-				if (need_resume_handler)
-				{
-					item.setAttachmentDelegates();
-				}
-				ChangedAttachmentsProperies();
-			}
-			catch (Exception ex1)
-			{
-				Logic.ErrorLog(ex1.Message);
-			}
-			finally
-			{
-				// Runs even when adding failed, so the PNG never stays in the work path.
-				File.Delete(saveFileName);	// ファイルを削除
-				if (attachments != null) Marshal.ReleaseComObject(attachments);
+			if (!existed) {
+				outsideDomainList.Add(mail_domain);
 			}
 		}
 	}
