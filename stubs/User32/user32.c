@@ -1,6 +1,6 @@
 /*
  * Stand-in for Windows' user32.dll: only PostMessageW, the one call the code makes
- * (FormCompressor, first commit). Built with gcc as libuser32.dll.so, the name Mono probes
+ * (FormCompressor). Built with gcc as libuser32.dll.so, the name Mono probes
  * for "user32.dll" beside the calling assembly. The call is handed to a handler that
  * PostMessageBridge.Register (User32.cs) sets; it posts the message to the Windows Forms
  * window through Mono's own message queue.

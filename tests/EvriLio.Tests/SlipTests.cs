@@ -17,7 +17,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace EvriLio.Tests
 {
-    /// <summary>The slips of the first commit (issue 15), each through the code that uses it.</summary>
+    /// <summary>Small faults once found in the code, each tested through the code that uses it.</summary>
     public class SlipTests
     {
         const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;

@@ -9,7 +9,6 @@ using Microsoft.Office.Interop.Outlook;
 using Sealed;
 using SevenZip;
 using SsOutlook;
-using SsSettings.Settings;
 using Exception = System.Exception;
 
 namespace EvriLio.Forms.Attacher
