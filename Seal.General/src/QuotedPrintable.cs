@@ -232,28 +232,28 @@ namespace Seal.General
                             }
                             else
                             {
-                                byte value1 = 0x00;
+                                byte value = 0x00;
                                 for (int valuePtr = 1; valuePtr < 3; ++valuePtr)
                                 {
-                                    value1 <<= 4;
+                                    value <<= 4;
                                     if ((byte)'0' <= words[valuePtr] && words[valuePtr] <= (byte)'9')
                                     {
-                                        value1 |= (byte)(words[valuePtr] - (byte)'0');
+                                        value |= (byte)(words[valuePtr] - (byte)'0');
                                     }
                                     else if ((byte)'A' <= words[valuePtr] && words[valuePtr] <= (byte)'F')
                                     {
-                                        value1 |= (byte)(words[valuePtr] - (byte)'A' + 10);
+                                        value |= (byte)(words[valuePtr] - (byte)'A' + 10);
                                     }
                                     else if ((byte)'a' <= words[valuePtr] && words[valuePtr] <= (byte)'f')
                                     {
-                                        value1 |= (byte)(words[valuePtr] - (byte)'a' + 10);
+                                        value |= (byte)(words[valuePtr] - (byte)'a' + 10);
                                     }
                                     else
                                     {
                                         throw new System.FormatException("incorrect form");
                                     }
                                 }
-                                work.WriteByte(value1);
+                                work.WriteByte(value);
                                 wordsPtr = 0;
                             }
                         }
