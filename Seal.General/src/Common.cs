@@ -70,8 +70,7 @@ namespace Seal.General
             if (n == 1)
                 return 1;
 
-            uint v = (uint)Math.Pow((double)2.0, (double)Math.Floor((double)(Math.Log(n - 1) / Math.Log(2) + 1)));
-            return v;
+            return (uint)Math.Pow(2.0, Math.Floor(Math.Log(n - 1) / Math.Log(2) + 1));
         }
 
         static public string GetProfilePath(string oem, string product)
