@@ -11,7 +11,7 @@ using SsOutlook;
 namespace SsSettings
 {
     /// <summary>
-    /// Shared settings kept in step with the maker's server (CONTRACT.md "Server protocol").
+    /// Shared settings kept in step with the maker's server.
     /// UpdateTime is the time of the copy held: the file's last write time in UTC, or the
     /// server's time of the copy it was loaded from. The requests run on a Task; the Finished
     /// events are raised on the caller's SynchronizationContext when it has one (so a worker that
