@@ -64,11 +64,11 @@ namespace EvriLio.Accessor
 						Logic.DebugLog("OnBeforeAttachmentAdd attachments==null");
 						return;
 					}
-					bool abort = true;
+					bool by_value = true;
 					if ( attachment.Type != Outlook.OlAttachmentType.olByValue ) {
-						abort = false;
+						by_value = false;
 					}
-					if ( !abort ) {
+					if ( !by_value ) {
 						return;
 					}
 
@@ -138,7 +138,7 @@ namespace EvriLio.Accessor
 			BizLogic logic = Logic as BizLogic;
 			EArchiveType arcType = AttachmentProperty.ArchiveType;
 			ECtrlBehavior cb = AttachmentProperty.CtrlBehavior;
-			if ( cb != default(ECtrlBehavior) ) {
+			if ( cb != ECtrlBehavior.NONE ) {
 				if ( ctrl && cb == ECtrlBehavior.NORMAL ) {
 					arcType = EArchiveType.NORMAL;
 				}
@@ -231,8 +231,7 @@ namespace EvriLio.Accessor
 				if ( arcive_type == EArchiveType.CRYPT_ZIP && string.IsNullOrEmpty(AttachmentProperty.Template) ) {
 					throw new Exception(logic.tr("Invalid making password option"));
 				}
-				TemplatePasswordBuilder t = new TemplatePasswordBuilder(AttachmentProperty);
-				PasswordInfo = t.Create(AttachmentProperty.Template);
+				PasswordInfo = new TemplatePasswordBuilder(AttachmentProperty).Create(AttachmentProperty.Template);
 			}
 			return true;
 		}
@@ -259,8 +258,7 @@ namespace EvriLio.Accessor
 						if ( resume ) {
 							resetAttachmentDelegates();
 						}
-						int index = attachment.Index;
-						attachments.Remove(index);
+						attachments.Remove(attachment.Index);
 						attachments.Add(zipFilePath, Outlook.OlAttachmentType.olByValue, System.Type.Missing, System.Type.Missing);
 						if ( resume ) {
 							setAttachmentDelegates();
@@ -397,13 +395,13 @@ namespace EvriLio.Accessor
 		{
 			DateTime now = DateTime.Now;
 
-			string yy = now.Month.ToString("X2");
-			string mm = now.Day.ToString("X2");
-			string dd = now.Hour.ToString("X2");
-			string hh = now.Minute.ToString("X2");
-			string nn = now.Second.ToString("X2");
+			string mm = now.Month.ToString("X2");
+			string dd = now.Day.ToString("X2");
+			string hh = now.Hour.ToString("X2");
+			string nn = now.Minute.ToString("X2");
+			string ss = now.Second.ToString("X2");
 			for (int i = 0; i < 1000; i++) {
-				string s = work_path + yy + mm + "-" + dd + hh+ nn + i.ToString("D") + extension;
+				string s = work_path + mm + dd + "-" + hh + nn+ ss + i.ToString("D") + extension;
 				if (!File.Exists(s)) {
 					return s;
 				}
