@@ -78,11 +78,11 @@ namespace EvriLio.Accessor
 					{
 						// ファイルサイズによるディレイを試みる
 						int delay = 0;
-						int ms_per_mb = AttachmentProperty.DelayPasswordMailPerMB;
-						if (ms_per_mb > 0)
+						int sec_per_mb = AttachmentProperty.DelayPasswordMailPerMB;
+						if (sec_per_mb > 0)
 						{
 							// 送信ファイルサイズが大きいほど遅らせるためのディレイを計算
-							delay = (int)(MailSize * ms_per_mb / 1000000) + 1;
+							delay = (int)(MailSize * sec_per_mb / 1000000) + 1;
 						}
 						Logic.TraceLog("Auto send next mail");
 						try
@@ -305,8 +305,7 @@ namespace EvriLio.Accessor
 			Outlook.MailItem mi = null;
 			try
 			{
-				Outlook.Explorer ex = Logic.CurrentExplorer.Explorer;
-				parent = ex.CurrentFolder;
+				parent = Logic.CurrentExplorer.Explorer.CurrentFolder;
 				if (parent != null)
 				{
 					store = parent.Store;
@@ -532,9 +531,9 @@ namespace EvriLio.Accessor
 				}
 				ChangedAttachmentsProperies();
 			}
-			catch (Exception ex1)
+			catch (Exception ex)
 			{
-				Logic.ErrorLog(ex1.Message);
+				Logic.ErrorLog(ex.Message);
 			}
 			finally
 			{
