@@ -804,9 +804,9 @@ namespace EvriLio.Accessor
 					return false;
 				}
 				// Goes through the bits from 0x1 to 0x10; Cancel on any box stops the send.
-				for (uint x = 1; x <= 1 << 4; x <<= 1) {
-					if ((bits & x) != 0) {
-						if (MessageBox.Show(warningMessage(x), logic.Title, buttons) == DialogResult.Cancel) {
+				for (uint bit = 1; bit <= 1 << 4; bit <<= 1) {
+					if ((bits & bit) != 0) {
+						if (MessageBox.Show(warningMessage(bit), logic.Title, buttons) == DialogResult.Cancel) {
 							return false;
 						}
 					}
