@@ -107,30 +107,30 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                SsType<ECtrlBehavior> ssType = XmlSettings.ParseSsType<ECtrlBehavior>(xmlNode, "CtrlBehavior");
-                if (ssType != null)
+                SsType<ECtrlBehavior> ctrl_behavior = XmlSettings.ParseSsType<ECtrlBehavior>(xmlNode, "CtrlBehavior");
+                if (ctrl_behavior != null)
                 {
-                    global_settings.Data.Attachment.CtrlBehavior = ssType;
+                    global_settings.Data.Attachment.CtrlBehavior = ctrl_behavior;
                 }
-                SsType<bool> ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmEverytime");
-                if (ssType2 != null)
+                SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmEverytime");
+                if (bool_value != null)
                 {
-                    global_settings.Data.Attachment.ConfirmEverytime = ssType2;
+                    global_settings.Data.Attachment.ConfirmEverytime = bool_value;
                 }
-                SsType<EArchiveType> ssType3 = XmlSettings.ParseSsType<EArchiveType>(xmlNode, "ArchiveType");
-                if (ssType3 != null)
+                SsType<EArchiveType> archive_type = XmlSettings.ParseSsType<EArchiveType>(xmlNode, "ArchiveType");
+                if (archive_type != null)
                 {
-                    global_settings.Data.Attachment.ArchiveType = ssType3;
+                    global_settings.Data.Attachment.ArchiveType = archive_type;
                 }
-                ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ChangeFileExtension");
-                if (ssType2 != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ChangeFileExtension");
+                if (bool_value != null)
                 {
-                    global_settings.Data.Attachment.ChangeFileExtension = ssType2;
+                    global_settings.Data.Attachment.ChangeFileExtension = bool_value;
                 }
-                SsType<string> ssType4 = XmlSettings.ParseSsType<string>(xmlNode, "FileExtension");
-                if (ssType4 != null)
+                SsType<string> file_extension = XmlSettings.ParseSsType<string>(xmlNode, "FileExtension");
+                if (file_extension != null)
                 {
-                    global_settings.Data.Attachment.FileExtension = ssType4;
+                    global_settings.Data.Attachment.FileExtension = file_extension;
                 }
             }
             catch
@@ -155,15 +155,15 @@ namespace EvriLio.Logic
                 {
                     global_settings.Data.MakingPassword.ConfirmPassword = ssType;
                 }
-                SsType<int> ssType2 = XmlSettings.ParseSsType<int>(xmlNode, "MinCharacters");
-                if (ssType2 != null)
+                SsType<int> int_value = XmlSettings.ParseSsType<int>(xmlNode, "MinCharacters");
+                if (int_value != null)
                 {
-                    global_settings.Data.MakingPassword.MinCharacters = ssType2;
+                    global_settings.Data.MakingPassword.MinCharacters = int_value;
                 }
-                ssType2 = XmlSettings.ParseSsType<int>(xmlNode, "MaxCharacters");
-                if (ssType2 != null)
+                int_value = XmlSettings.ParseSsType<int>(xmlNode, "MaxCharacters");
+                if (int_value != null)
                 {
-                    global_settings.Data.MakingPassword.MaxCharacters = ssType2;
+                    global_settings.Data.MakingPassword.MaxCharacters = int_value;
                 }
                 ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseAlphabets");
                 if (ssType != null)
@@ -187,14 +187,14 @@ namespace EvriLio.Logic
                 }
                 // An old template that is present but empty is replaced with "$RV", so the new
                 // settings never hold an empty template while keeping the old Fixed flag.
-                SsType<string> ssType3 = XmlSettings.ParseSsType<string>(xmlNode, "Template");
-                if (ssType3 != null)
+                SsType<string> template = XmlSettings.ParseSsType<string>(xmlNode, "Template");
+                if (template != null)
                 {
-                    if (string.IsNullOrEmpty(ssType3.Value))
+                    if (string.IsNullOrEmpty(template.Value))
                     {
-                        ssType3.Value = "$RV";
+                        template.Value = "$RV";
                     }
-                    global_settings.Data.MakingPassword.Template = ssType3;
+                    global_settings.Data.MakingPassword.Template = template;
                 }
             }
             catch
@@ -216,10 +216,10 @@ namespace EvriLio.Logic
                 }
                 // The enum here is the shared attacher type. It is fully qualified because the
                 // per-user namespace in the usings also defines SecToSendPassword.
-                SsType<EvriLio.Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType> ssType2 = XmlSettings.ParseSsType<EvriLio.Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType>(xmlNode, "InsertPasswordType");
-                if (ssType2 != null)
+                SsType<EvriLio.Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType> insert_password_type = XmlSettings.ParseSsType<EvriLio.Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType>(xmlNode, "InsertPasswordType");
+                if (insert_password_type != null)
                 {
-                    global_settings.Data.ToSendPassword.InsertPasswordType = ssType2;
+                    global_settings.Data.ToSendPassword.InsertPasswordType = insert_password_type;
                 }
                 ssType = XmlSettings.ParseSsType<bool>(xmlNode, "NotifyFullPassword");
                 if (ssType != null)
@@ -306,23 +306,23 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                bool? flag = XmlSettings.ParseType<bool>(xmlNode, "CheckNoAttachment");
-                if (flag.HasValue)
+                bool? check_no_attachment = XmlSettings.ParseType<bool>(xmlNode, "CheckNoAttachment");
+                if (check_no_attachment.HasValue)
                 {
-                    local_settings.Data.Attachment.CheckNoAttachment = flag.Value;
+                    local_settings.Data.Attachment.CheckNoAttachment = check_no_attachment.Value;
                 }
                 // Per-user word lists are stored as UTF-8 byte arrays in the new format. For
                 // example, "abc" becomes the bytes 0x61 0x62 0x63. An empty list still replaces
                 // the current one with an empty list.
-                List<string> list = XmlSettings.ParseType<List<string>>(xmlNode, "CheckAttachmentsWords", "string");
-                if (list != null)
+                List<string> words = XmlSettings.ParseType<List<string>>(xmlNode, "CheckAttachmentsWords", "string");
+                if (words != null)
                 {
-                    List<byte[]> list2 = new List<byte[]>();
-                    foreach (string item in list)
+                    List<byte[]> word_bytes = new List<byte[]>();
+                    foreach (string word in words)
                     {
-                        list2.Add(Encoding.UTF8.GetBytes(item));
+                        word_bytes.Add(Encoding.UTF8.GetBytes(word));
                     }
-                    local_settings.Data.Attachment.CheckAttachmentsWords = list2;
+                    local_settings.Data.Attachment.CheckAttachmentsWords = word_bytes;
                 }
             }
             catch
@@ -337,15 +337,15 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                bool? flag = XmlSettings.ParseType<bool>(xmlNode, "CopyToClipboard");
-                if (flag.HasValue)
+                bool? bool_value = XmlSettings.ParseType<bool>(xmlNode, "CopyToClipboard");
+                if (bool_value.HasValue)
                 {
-                    local_settings.Data.MakingPassword.CopyToClipboard = flag.Value;
+                    local_settings.Data.MakingPassword.CopyToClipboard = bool_value.Value;
                 }
-                flag = XmlSettings.ParseType<bool>(xmlNode, "MaskPassword");
-                if (flag.HasValue)
+                bool_value = XmlSettings.ParseType<bool>(xmlNode, "MaskPassword");
+                if (bool_value.HasValue)
                 {
-                    local_settings.Data.MakingPassword.MaskPassword = flag.Value;
+                    local_settings.Data.MakingPassword.MaskPassword = bool_value.Value;
                 }
             }
             catch
@@ -396,15 +396,15 @@ namespace EvriLio.Logic
                 {
                     local_settings.Data.ToSendPassword.PictureFileName = text;
                 }
-                bool? flag = XmlSettings.ParseType<bool>(xmlNode, "Italic");
-                if (flag.HasValue)
+                bool? bool_value = XmlSettings.ParseType<bool>(xmlNode, "Italic");
+                if (bool_value.HasValue)
                 {
-                    local_settings.Data.ToSendPassword.Italic = flag.Value;
+                    local_settings.Data.ToSendPassword.Italic = bool_value.Value;
                 }
-                flag = XmlSettings.ParseType<bool>(xmlNode, "Bold");
-                if (flag.HasValue)
+                bool_value = XmlSettings.ParseType<bool>(xmlNode, "Bold");
+                if (bool_value.HasValue)
                 {
-                    local_settings.Data.ToSendPassword.Bold = flag.Value;
+                    local_settings.Data.ToSendPassword.Bold = bool_value.Value;
                 }
             }
             catch
@@ -515,26 +515,26 @@ namespace EvriLio.Logic
             SsType<SecInspection.SWarningSet> sWarningSet = null;
             try
             {
-                XmlNode xmlNode2 = xmlNode.SelectSingleNode(tag);
-                bool result2 = false;
+                XmlNode tag_node = xmlNode.SelectSingleNode(tag);
+                bool is_fixed = false;
                 // A missing or unparsable Fixed text leaves the flag false rather than failing the
                 // whole entry.
-                bool.TryParse(xmlNode2.SelectSingleNode("Fixed").InnerText, out result2);
-                XmlNode xmlNode3 = xmlNode2.SelectSingleNode("Value");
-                bool result3 = false;
-                int result4 = 0;
+                bool.TryParse(tag_node.SelectSingleNode("Fixed").InnerText, out is_fixed);
+                XmlNode value_node = tag_node.SelectSingleNode("Value");
+                bool enabled = false;
+                int limit = 0;
                 SecInspection.EWarningBehavior warningBehavior = SecInspection.EWarningBehavior.WARNING;
-                if (xmlNode3 != null)
+                if (value_node != null)
                 {
-                    bool.TryParse(xmlNode3.SelectSingleNode("Enabled").InnerText, out result3);
+                    bool.TryParse(value_node.SelectSingleNode("Enabled").InnerText, out enabled);
                     // An unparsable Limit becomes 0. For example, "abc" gives Limit 0, while "25"
                     // gives 25.
-                    int.TryParse(xmlNode3.SelectSingleNode("Limit").InnerText, out result4);
+                    int.TryParse(value_node.SelectSingleNode("Limit").InnerText, out limit);
                     // Enum.Parse is case-sensitive here, so "warning" fails when the member is
                     // WARNING. The whole entry is then dropped.
-                    warningBehavior = (SecInspection.EWarningBehavior)Enum.Parse(typeof(SecInspection.EWarningBehavior), xmlNode3.SelectSingleNode("WarningBehavior").InnerText);
-                    SecInspection.SWarningSet value = new SecInspection.SWarningSet(result3, result4, warningBehavior);
-                    sWarningSet = new SsType<SecInspection.SWarningSet>(result2, value);
+                    warningBehavior = (SecInspection.EWarningBehavior)Enum.Parse(typeof(SecInspection.EWarningBehavior), value_node.SelectSingleNode("WarningBehavior").InnerText);
+                    SecInspection.SWarningSet value = new SecInspection.SWarningSet(enabled, limit, warningBehavior);
+                    sWarningSet = new SsType<SecInspection.SWarningSet>(is_fixed, value);
                 }
             }
             catch
@@ -555,57 +555,57 @@ namespace EvriLio.Logic
                 {
                     // Fixed is captured before conversion, so the new entry keeps the lock state
                     // of the old one.
-                    bool fixed2 = ssType.Fixed;
+                    bool is_fixed = ssType.Fixed;
                     List<byte[]> list = new List<byte[]>();
                     foreach (string item in ssType.Value)
                     {
                         list.Add(Encoding.UTF8.GetBytes(item));
                     }
-                    global_settings.Data.Inspection.Groups = new SsType<List<byte[]>>(fixed2, list);
+                    global_settings.Data.Inspection.Groups = new SsType<List<byte[]>>(is_fixed, list);
                 }
-                SsType<SecInspection.SWarningSet> ssType2 = parseSWarningSet(xmlNode, "TotalAddresses");
-                if (ssType2 != null)
+                SsType<SecInspection.SWarningSet> warning_set = parseSWarningSet(xmlNode, "TotalAddresses");
+                if (warning_set != null)
                 {
-                    global_settings.Data.Inspection.TotalAddresses = ssType2;
+                    global_settings.Data.Inspection.TotalAddresses = warning_set;
                 }
-                ssType2 = parseSWarningSet(xmlNode, "OuterAddresses");
-                if (ssType2 != null)
+                warning_set = parseSWarningSet(xmlNode, "OuterAddresses");
+                if (warning_set != null)
                 {
-                    global_settings.Data.Inspection.OuterAddresses = ssType2;
+                    global_settings.Data.Inspection.OuterAddresses = warning_set;
                 }
-                ssType2 = parseSWarningSet(xmlNode, "OuterDomains");
-                if (ssType2 != null)
+                warning_set = parseSWarningSet(xmlNode, "OuterDomains");
+                if (warning_set != null)
                 {
-                    global_settings.Data.Inspection.OuterDomains = ssType2;
+                    global_settings.Data.Inspection.OuterDomains = warning_set;
                 }
-                ssType2 = parseSWarningSet(xmlNode, "AttachmentFiles");
-                if (ssType2 != null)
+                warning_set = parseSWarningSet(xmlNode, "AttachmentFiles");
+                if (warning_set != null)
                 {
-                    global_settings.Data.Inspection.AttachmentFiles = ssType2;
+                    global_settings.Data.Inspection.AttachmentFiles = warning_set;
                 }
-                ssType2 = parseSWarningSet(xmlNode, "MailSize");
-                if (ssType2 != null)
+                warning_set = parseSWarningSet(xmlNode, "MailSize");
+                if (warning_set != null)
                 {
-                    global_settings.Data.Inspection.MailSize = ssType2;
+                    global_settings.Data.Inspection.MailSize = warning_set;
                 }
                 // An unknown enum name in the old file yields null or throws, depending on
                 // ParseSsType. A throw here abandons the remaining entries of this section,
                 // including ProhibitiveWords.
-                SsType<SecInspection.EProhibitiveCheck> ssType3 = XmlSettings.ParseSsType<SecInspection.EProhibitiveCheck>(xmlNode, "Prohibitive");
-                if (ssType3 != null)
+                SsType<SecInspection.EProhibitiveCheck> prohibitive = XmlSettings.ParseSsType<SecInspection.EProhibitiveCheck>(xmlNode, "Prohibitive");
+                if (prohibitive != null)
                 {
-                    global_settings.Data.Inspection.Prohibitive = ssType3;
+                    global_settings.Data.Inspection.Prohibitive = prohibitive;
                 }
                 ssType = XmlSettings.ParseSsType<List<string>>(xmlNode, "ProhibitiveWords", "string");
                 if (ssType != null)
                 {
-                    bool fixed3 = ssType.Fixed;
-                    List<byte[]> list2 = new List<byte[]>();
-                    foreach (string item2 in ssType.Value)
+                    bool is_fixed = ssType.Fixed;
+                    List<byte[]> list = new List<byte[]>();
+                    foreach (string item in ssType.Value)
                     {
-                        list2.Add(Encoding.UTF8.GetBytes(item2));
+                        list.Add(Encoding.UTF8.GetBytes(item));
                     }
-                    global_settings.Data.Inspection.ProhibitiveWords = new SsType<List<byte[]>>(fixed3, list2);
+                    global_settings.Data.Inspection.ProhibitiveWords = new SsType<List<byte[]>>(is_fixed, list);
                 }
             }
             catch
@@ -621,52 +621,52 @@ namespace EvriLio.Logic
         /// </summary>
         private bool migrate_checker_global_confirm(GlobalSettings global_settings, XmlNode xmlNode)
         {
-            SsType<SecConfirmSending.EConfirmCheck> ssType = XmlSettings.ParseSsType<SecConfirmSending.EConfirmCheck>(xmlNode, "InspectionCheck");
-            if (ssType != null)
+            SsType<SecConfirmSending.EConfirmCheck> confirm_check = XmlSettings.ParseSsType<SecConfirmSending.EConfirmCheck>(xmlNode, "InspectionCheck");
+            if (confirm_check != null)
             {
-                global_settings.Data.ConfirmSending.ConfirmCheck = ssType;
+                global_settings.Data.ConfirmSending.ConfirmCheck = confirm_check;
             }
-            SsType<bool> ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmAddresses");
-            if (ssType2 != null)
+            SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmAddresses");
+            if (bool_value != null)
             {
-                global_settings.Data.ConfirmSending.ConfirmAddresses = ssType2;
+                global_settings.Data.ConfirmSending.ConfirmAddresses = bool_value;
             }
-            ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmSubject");
-            if (ssType2 != null)
+            bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmSubject");
+            if (bool_value != null)
             {
-                global_settings.Data.ConfirmSending.ConfirmSubject = ssType2;
+                global_settings.Data.ConfirmSending.ConfirmSubject = bool_value;
             }
-            ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmBody");
-            if (ssType2 != null)
+            bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmBody");
+            if (bool_value != null)
             {
-                global_settings.Data.ConfirmSending.ConfirmBody = ssType2;
+                global_settings.Data.ConfirmSending.ConfirmBody = bool_value;
             }
-            ssType2 = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmAttachments");
-            if (ssType2 != null)
+            bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmAttachments");
+            if (bool_value != null)
             {
-                global_settings.Data.ConfirmSending.ConfirmAttachments = ssType2;
+                global_settings.Data.ConfirmSending.ConfirmAttachments = bool_value;
             }
-            SsType<int> ssType3 = XmlSettings.ParseSsType<int>(xmlNode, "InnerDelay");
-            if (ssType3 != null)
+            SsType<int> delay = XmlSettings.ParseSsType<int>(xmlNode, "InnerDelay");
+            if (delay != null)
             {
-                global_settings.Data.ConfirmSending.InnerDelay = ssType3;
+                global_settings.Data.ConfirmSending.InnerDelay = delay;
             }
-            ssType3 = XmlSettings.ParseSsType<int>(xmlNode, "OuterDelay");
-            if (ssType3 != null)
+            delay = XmlSettings.ParseSsType<int>(xmlNode, "OuterDelay");
+            if (delay != null)
             {
-                global_settings.Data.ConfirmSending.OuterDelay = ssType3;
+                global_settings.Data.ConfirmSending.OuterDelay = delay;
             }
-            SsType<SecConfirmSending.EAddBcc> ssType4 = XmlSettings.ParseSsType<SecConfirmSending.EAddBcc>(xmlNode, "AddBcc");
-            if (ssType4 != null)
+            SsType<SecConfirmSending.EAddBcc> add_bcc = XmlSettings.ParseSsType<SecConfirmSending.EAddBcc>(xmlNode, "AddBcc");
+            if (add_bcc != null)
             {
-                global_settings.Data.ConfirmSending.AddBcc = ssType4;
+                global_settings.Data.ConfirmSending.AddBcc = add_bcc;
             }
-            SsType<List<string>> ssType5 = XmlSettings.ParseSsType<List<string>>(xmlNode, "BccAddresses", "string");
-            if (ssType5 != null)
+            SsType<List<string>> bcc_addresses = XmlSettings.ParseSsType<List<string>>(xmlNode, "BccAddresses", "string");
+            if (bcc_addresses != null)
             {
                 // The new format stores BCC addresses as a plain string array rather than a list.
                 // The Fixed flag is kept.
-                global_settings.Data.ConfirmSending.BccAddresses = new SsType<string[]>(ssType5.Fixed, ssType5.Value.ToArray());
+                global_settings.Data.ConfirmSending.BccAddresses = new SsType<string[]>(bcc_addresses.Fixed, bcc_addresses.Value.ToArray());
             }
             return true;
         }
