@@ -227,14 +227,14 @@ namespace EvriLio.Logic.Attacher
                 bool numeric = crypt.UseDigits;
                 bool symbol = crypt.UseSymbols;
 
-                int numSymbol = length;
+                int numAlphabet = length;
                 // Ceiling guarantees at least one symbol and one digit when they are enabled and
                 // length > 0. For length 10, that gives 1 symbol (0.8 rounds up to 1), 2 digits
                 // (1.3 rounds up to 2), and 7 letters.
                 int numSymbolOnly = (symbol == false) ? 0 : (int)Math.Ceiling(length * 0.08);
-                numSymbol -= numSymbolOnly;
+                numAlphabet -= numSymbolOnly;
                 int numNumber = (numeric == false) ? 0 : (int)Math.Ceiling(length * 0.13);
-                numSymbol -= numNumber;
+                numAlphabet -= numNumber;
 
                 List<int> flags = new List<int>();
                 for (int i = 0; i < length; i++)
