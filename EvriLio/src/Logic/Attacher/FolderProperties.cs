@@ -18,8 +18,7 @@ namespace EvriLio.Logic.Attacher
         public FolderProperties(AddinLogic logic, AccountInformation acc_info)
         {
             Logic = logic;
-            string appDataPath = logic.AppDataPath;
-            string path = appDataPath + Path.DirectorySeparatorChar + "ExSettings";
+            string path = logic.AppDataPath + Path.DirectorySeparatorChar + "ExSettings";
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
