@@ -79,7 +79,7 @@ namespace EvriLio.Forms.Attacher
 
 		private void FormCompressor_Load(object sender, System.EventArgs e)
 		{
-			((AddinLogic)Logic).OnFormLoad((Form)this, false);
+			Logic.OnFormLoad(this, false);
 			PostMessage(this.Handle, MSG_COMPRESS_START, (IntPtr)0, (IntPtr)0);
 		}
 
@@ -98,10 +98,10 @@ namespace EvriLio.Forms.Attacher
 				}
 				catch (System.Exception ex)
 				{
-					((AddinLogic)Logic).ErrorLog(ex.Message);
+					Logic.ErrorLog(ex.Message);
 				}
 			}
-			((AddinLogic)Logic).OnFormClosed((Form)this, false);
+			Logic.OnFormClosed(this, false);
 		}
 
 		protected override void WndProc(ref Message m)
@@ -152,7 +152,7 @@ namespace EvriLio.Forms.Attacher
 			}
 			catch (System.Exception ex)
 			{
-				((AddinLogic)Logic).ErrorLog("Failed to compress archive :" + ex.Message);
+				Logic.ErrorLog("Failed to compress archive :" + ex.Message);
 				DialogResult = DialogResult.Cancel;
 				return;
 			}
@@ -171,7 +171,7 @@ namespace EvriLio.Forms.Attacher
 			}
 			catch (Exception ex)
 			{
-				((AddinLogic)Logic).ErrorLog(ex.Message);
+				Logic.ErrorLog(ex.Message);
 			}
 			DialogResult = DialogResult.Cancel;
 		}
@@ -185,8 +185,7 @@ namespace EvriLio.Forms.Attacher
 			}
 			ProgressBar.Value = (int)e.PercentDone;
 			ProgressBar.Invalidate();
-			string text = System.IO.Path.GetFileName(e.FileName);
-			labelStatus.Text = text;
+			labelStatus.Text = System.IO.Path.GetFileName(e.FileName);
 			labelStatus.Invalidate();
 		}
 
