@@ -64,7 +64,7 @@ namespace EvriLio.Forms.Attacher
 			{
 				if (ItemAccessor.InspectorChild)
 				{
-					inspector = ((ItemInterface)ItemAccessor).getInspector();
+					inspector = ItemAccessor.getInspector();
 					if (inspector != null)
 					{
 						result.X = inspector.Left;
@@ -75,7 +75,7 @@ namespace EvriLio.Forms.Attacher
 				}
 				else
 				{
-					Microsoft.Office.Interop.Outlook.Explorer explorer = ((BizLogic)Logic).CurrentExplorer.Explorer;
+					Microsoft.Office.Interop.Outlook.Explorer explorer = Logic.CurrentExplorer.Explorer;
 					if (explorer != null)
 					{
 						result.X = explorer.Left;
@@ -87,13 +87,13 @@ namespace EvriLio.Forms.Attacher
 			}
 			catch (System.Exception ex)
 			{
-				((BizLogic)Logic).ErrorLog(ex.Message);
+				Logic.ErrorLog(ex.Message);
 			}
 			finally
             {
 				if (inspector != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject((object)inspector);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(inspector);
 				}
 			}
 			return result;
@@ -101,14 +101,14 @@ namespace EvriLio.Forms.Attacher
 
 		private void FormDropFiles_Load(object sender, System.EventArgs e)
 		{
-			((BizLogic)Logic).OnFormLoad((Form)this, false);
+			Logic.OnFormLoad(this, false);
 			moveToRightBootom();
 		}
 
 
 		private void FormDropFiles_FormClosed(object sender, FormClosedEventArgs e)
 		{
-			((BizLogic)Logic).OnFormClosed((Form)this, false);
+			Logic.OnFormClosed(this, false);
 		}
 
 		private void onCloseClick(object sender, System.EventArgs e)
@@ -121,25 +121,24 @@ namespace EvriLio.Forms.Attacher
 			Microsoft.Office.Interop.Outlook.Attachments attachments = null;
 			try
 			{
-				attachments = ((ItemInterface)ItemAccessor).getAttachments();
-				string[] array = (string[])e.Data.GetData(DataFormats.FileDrop, false);
-				if (array.Length == 1)
+				attachments = ItemAccessor.getAttachments();
+				string[] files = (string[])e.Data.GetData(DataFormats.FileDrop, false);
+				if (files.Length == 1)
 				{
-					attachments.Add(array[0], Type.Missing, Type.Missing, Type.Missing);
+					attachments.Add(files[0], Type.Missing, Type.Missing, Type.Missing);
 					return;
 				}
-				if (1 < array.Length)
+				if (1 < files.Length)
 				{
-					List<string> list = new System.Collections.Generic.List<string>((System.Collections.Generic.IEnumerable<string>)array);
-					BizLogic logic = this.Logic;
-					FormAttachFiles formAttachFiles = new FormAttachFiles(logic, RunType, GlobalLocked, AttacherLocalOption, false, list);
+					List<string> fileList = new List<string>(files);
+					FormAttachFiles formAttachFiles = new FormAttachFiles(Logic, RunType, GlobalLocked, AttacherLocalOption, false, fileList);
 					if (formAttachFiles.ShowDialog() == DialogResult.OK)
 					{
 						bool isSecure = (ModifierKeys & Keys.Control) == Keys.Control;
 						string fileName = formAttachFiles.FileName;
 						if (0 < formAttachFiles.FileNames.Count)
                         {
-                            logic.attachFileList(ItemAccessor, isSecure, fileName, formAttachFiles.FileNames);
+                            Logic.attachFileList(ItemAccessor, isSecure, fileName, formAttachFiles.FileNames);
 						}
 					}
 					formAttachFiles.Dispose();
@@ -147,13 +146,13 @@ namespace EvriLio.Forms.Attacher
 			}
 			catch (System.Exception ex)
 			{
-				((BizLogic)Logic).ErrorLog(ex.Message);
+				Logic.ErrorLog(ex.Message);
 			}
 			finally
 			{
 				if (attachments != null)
 				{
-					((BizLogic)Logic).ReleaseComObject((object)attachments, false);
+					Logic.ReleaseComObject(attachments, false);
 				}
 			}
 		}
