@@ -66,12 +66,12 @@ namespace EvriLio.Forms.Attacher
 
 		private List<string> listedFiles()
 		{
-			List<string> list = new List<string>();
+			List<string> files = new List<string>();
 			foreach (object item in lbFiles.Items)
 			{
-				list.Add((string)item);
+				files.Add((string)item);
 			}
-			return list;
+			return files;
 		}
 
 		private void addFiles(IEnumerable<string> files)
