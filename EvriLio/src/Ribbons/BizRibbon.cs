@@ -506,14 +506,14 @@ namespace EvriLio.Ribbons
         public string ScreenTip { get; set; }
         public string SuperTip { get; set; }
 
-        public ButtonDefinition(bool show, bool first, bool show_context, string function, string image_name, string label, string screenTip)
+        public ButtonDefinition(bool show, bool enabled, bool show_context, string function, string image_name, string label, string superTip)
         {
-            Status = new RibbonStatus(show, first);
+            Status = new RibbonStatus(show, enabled);
             IsContextMenu = show_context;
             Function = function;
             ImageName = image_name;
             ScreenTip = label;
-            SuperTip = screenTip;
+            SuperTip = superTip;
         }
     }
     public class GroupDefinition
@@ -527,11 +527,11 @@ namespace EvriLio.Ribbons
         /// Copies the buttons dictionary, so later changes to the caller's dictionary do not affect
         /// the group. The button objects themselves are shared.
         /// </summary>
-        public GroupDefinition(string name, string label, bool show, bool first, Dictionary<string, ButtonDefinition> buttons)
+        public GroupDefinition(string name, string label, bool show, bool enabled, Dictionary<string, ButtonDefinition> buttons)
         {
             Name = name;
             Label = label;
-            Status = new RibbonStatus(show, first);
+            Status = new RibbonStatus(show, enabled);
             Buttons = new Dictionary<string, ButtonDefinition>(buttons);
         }
     }

@@ -34,7 +34,7 @@ namespace EvriLio.Ribbons
                         name: "groupAttacherExplorer",
                         label: "Attacher settings",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnAttachmentOpenSetting", AttacherMenuAttachmentOpenSetting },
                             { "btnAttachmentSettings", AttacherMenuAttachmentSettings },
@@ -60,7 +60,7 @@ namespace EvriLio.Ribbons
                         name: "groupTabAttacherExplorerMail",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword", AttacherMenuShowPassword },
                             { "btnSaveOpen", AttacherMenuSaveOpen },
@@ -79,7 +79,7 @@ namespace EvriLio.Ribbons
                         name: "groupTabAttacherExplorerComposeTools",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword2", AttacherMenuShowPassword },
                             { "btnSaveOpen2", AttacherMenuSaveOpen },
@@ -100,7 +100,7 @@ namespace EvriLio.Ribbons
                         name: "groupTabAttacherExplorerSetAttachments",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword3", AttacherMenuShowPassword },
                             { "btnSaveOpen3", AttacherMenuSaveOpen },
@@ -119,7 +119,7 @@ namespace EvriLio.Ribbons
                         name: "groupAttacherNewAppointmentMessage",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword", AttacherMenuShowPassword },
                             { "btnSaveOpen", AttacherMenuSaveOpen },
@@ -140,7 +140,7 @@ namespace EvriLio.Ribbons
                         name: "groupAttacherNewMailMessage",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword", AttacherMenuShowPassword },
                             { "btnSaveOpen", AttacherMenuSaveOpen },
@@ -161,7 +161,7 @@ namespace EvriLio.Ribbons
                         name: "groupAttacherNewMeetingMessage",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword", AttacherMenuShowPassword },
                             { "btnSaveOpen", AttacherMenuSaveOpen },
@@ -184,7 +184,7 @@ namespace EvriLio.Ribbons
                         name: "groupAttacherReadMessage",
                         label: "Attacher",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnShowPassword", AttacherMenuShowPassword },
                             { "btnSaveOpen", AttacherMenuSaveOpen },
@@ -211,10 +211,10 @@ namespace EvriLio.Ribbons
                         name: "groupCheckerExplorer",
                         label: "Checker",
                         show: true,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
-                            { "btnSendingSettings",         new ButtonDefinition(show: true, first: false, show_context: false, function: "actionSendingSettings", image_name: "Checker.ban.png",  label: "Inspection settings",     screenTip: "Set the rules how to check before send mails." ) },
-                            { "btnConfirmationSettings",    new ButtonDefinition(show: true, first: false, show_context: false, function: "actionConfirmationSettings", image_name: "Checker.check.png", label: "Confirmation settings",   screenTip: "Set the detailed rules when mails send." ) },
+                            { "btnSendingSettings",         new ButtonDefinition(show: true, enabled: false, show_context: false, function: "actionSendingSettings", image_name: "Checker.ban.png",  label: "Inspection settings",     superTip: "Set the rules how to check before send mails." ) },
+                            { "btnConfirmationSettings",    new ButtonDefinition(show: true, enabled: false, show_context: false, function: "actionConfirmationSettings", image_name: "Checker.check.png", label: "Confirmation settings",   superTip: "Set the detailed rules when mails send." ) },
                         }
                     );
                 }
@@ -227,120 +227,120 @@ namespace EvriLio.Ribbons
         /// </summary>
         public static ButtonDefinition AttacherMenuAttachmentOpenSetting = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function: "actionAttachmentOpenSetting",
                 image_name: "Attacher.assoc_folder.png",
                 label: "Attachment open settings",
-                screenTip: "Save and open attachment file settings."
+                superTip: "Save and open attachment file settings."
                 );
         public static ButtonDefinition AttacherMenuAttachmentSettings = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function: "actionAttachmentSettings",
                 image_name: "Attacher.attachment.png",
                 label: "Attachment settings",
-                screenTip: "Set the behavior when the files attachment to the mail."
+                superTip: "Set the behavior when the files attachment to the mail."
                 );
         public static ButtonDefinition AttacherMenuMakingPassword = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionMakingPassword",
                 image_name: "Attacher.key.png",
                 label:      "Making password",
-                screenTip:  "Set the rules how to make the password of attachment files."
+                superTip:   "Set the rules how to make the password of attachment files."
                 );
         public static ButtonDefinition AttacherMenuToSendPassword = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function: "actionToSendPassword",
                 image_name: "Attacher.notice.png",
                 label: "To send password",
-                screenTip: "Set the rules how to notice the password to the receients."
+                superTip: "Set the rules how to notice the password to the receients."
                 );
         public static ButtonDefinition AttacherContextMenuAssocFolderProperty = new ButtonDefinition(
                 show: false,
-                first: false,
+                enabled: false,
                 show_context: true,
                 function: "actionAssocFolderProperty",
                 image_name: "Attacher.assoc_folder_s.png",
                 label: "Folder association",
-                screenTip: "Setup and show the folder association"
+                superTip: "Setup and show the folder association"
                 );
         public static ButtonDefinition AttacherContextMenuAttachFolderProperty = new ButtonDefinition(
                 show: false,
-                first: false,
+                enabled: false,
                 show_context: true,
                 function: "actionAttachFolderProperty",
                 image_name: "Attacher.assoc_folder_s.png",
                 label: "Folder attachment setting",
-                screenTip: "Setup and show the folder attachment option"
+                superTip: "Setup and show the folder attachment option"
                 );
         public static ButtonDefinition AttacherMenuShowPassword = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionShowPassword",
                 image_name: "Attacher.view_pass.png",
                 label:      "Show password",
-                screenTip:  "Show the password of attachments."
+                superTip:   "Show the password of attachments."
                 );
         public static ButtonDefinition AttacherMenuSaveOpen = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionSaveOpen",
                 image_name: "Attacher.save_open.png",
                 label:      "Save and open attachments",
-                screenTip:  "Save attachment file on local disk and open it."
+                superTip:   "Save attachment file on local disk and open it."
                 );
         public static ButtonDefinition AttacherMenuAttachFiles = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionAttachFiles",
                 image_name: "Attacher.files.png",
                 label:      "Attach files",
-                screenTip:  "Attach multiple files in an archive."
+                superTip:   "Attach multiple files in an archive."
                 );
         public static ButtonDefinition AttacherMenuPastePic = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function: "actionPastePic",
                 image_name: "Attacher.pastepic.png",
                 label: "Attach from clipboard",
-                screenTip: "Attach a picture file makes from clipboard."
+                superTip: "Attach a picture file makes from clipboard."
                 );
         public static ButtonDefinition AttacherContextMenuShowPassword = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: true,
                 function:        "actionShowPassword",
                 image_name: "Attacher.view_pass_s.png",
                 label:      "Show password",
-                screenTip:  "Show the password of attachments."
+                superTip:   "Show the password of attachments."
                 );
         public static ButtonDefinition AttacherContextMenuSaveOpen = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: true,
                 function:        "actionSaveOpen",
                 image_name: "Attacher.save_open_s.png",
                 label:      "Save and open attachments",
-                screenTip:  "Save attachment file on local disk and open it."
+                superTip:   "Save attachment file on local disk and open it."
                 );
         public static ButtonDefinition AttacherContextMenuShowSavedInfo = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: true,
                 function: "actionShowSavedInfo",
                 image_name: "Attacher.saved_info_s.png",
                 label: "Show saved file information",
-                screenTip: "Show saved file detail on local disk."
+                superTip: "Show saved file detail on local disk."
                 );
 
         /// <summary>
@@ -365,57 +365,57 @@ namespace EvriLio.Ribbons
         public Dictionary<string, GroupDefinition> Groups { get; set; }
         public static ButtonDefinition ButtonOptionAttacher = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionAttacher",
                 image_name: "Attacher.attacher_option.png",
                 label:      "Attacher options",
-                screenTip:  "Set the attachment utility option settings."
+                superTip:   "Set the attachment utility option settings."
                 );
         public static ButtonDefinition ButtonOptionChecker = new ButtonDefinition (
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionChecker",
                 image_name: "Checker.checker_option.png",
                 label:      "Checker options",
-                screenTip:  "Set the mail checker option settings."
+                superTip:   "Set the mail checker option settings."
                 );
         public static ButtonDefinition ButtonUpgrade = new ButtonDefinition (
                 show:true, 
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionUpgrade",
                 image_name: "Common.upgrade.png",
                 label:      "Upgrade settings",
-                screenTip:  "Upgrade another addin option settings."
+                superTip:   "Upgrade another addin option settings."
                 );
         public static ButtonDefinition ButtonOptionLocale = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionLocale",
                 image_name: "Common.locale.png",
                 label:      "Set locale",
-                screenTip:  "Set the locale language to using addin."
+                superTip:   "Set the locale language to using addin."
                 );
         public static ButtonDefinition ButtonOptionUpdateChecker = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionUpdateChecker",
                 image_name: "Common.check_update.png",
                 label:      "Set periodic version check",
-                screenTip:  "Set periodic version checker behavior."
+                superTip:   "Set periodic version checker behavior."
                 );
         public static ButtonDefinition ButtonOptionLogLevel = new ButtonDefinition(
                 show: true,
-                first: false,
+                enabled: false,
                 show_context: false,
                 function:        "actionOptionLogLevel",
                 image_name: "Common.log.png",
                 label:      "Log Level",
-                screenTip:  "Set the log level."
+                superTip:   "Set the log level."
                 );
 
         public static GroupDefinition AboutGroup
@@ -428,19 +428,19 @@ namespace EvriLio.Ribbons
                         name: "groupAbout",
                         label: "Other",
                         show:  true,
-                        first: true,
+                        enabled: true,
                         buttons: new Dictionary<string, ButtonDefinition>() {
-                            { "menuOption",                 new ButtonDefinition( show: true, first: true,  show_context: false, function: "",                     image_name: "Common.global_setting.png",     label: "Option",                  screenTip: "The other options." ) },
+                            { "menuOption",                 new ButtonDefinition( show: true, enabled: true,  show_context: false, function: "",                     image_name: "Common.global_setting.png",     label: "Option",                  superTip: "The other options." ) },
                             { "btnOptionAttacher",          ButtonOptionAttacher },
                             { "btnOptionChecker",           ButtonOptionChecker },
                             { "btnOptionUpgrade",           ButtonUpgrade },
                             { "btnOptionLocale",            ButtonOptionLocale },
                             { "btnOptionUpdateChecker",     ButtonOptionUpdateChecker },
                             { "btnOptionLogLevel",          ButtonOptionLogLevel },
-                            { "btnHelp",                    new ButtonDefinition( show: true, first: true,  show_context: false, function: "actionHelp",          image_name: "Common.help.png",               label: "Help",                    screenTip: "View the help of this addin." ) },
-                            { "btnAbout",                   new ButtonDefinition( show: true, first: true,  show_context: false, function: "actionAbout",         image_name: "Common.about_s.png",            label: "About",                   screenTip: "About this addin" ) },
-                            { "btnLicense",                 new ButtonDefinition( show: true, first: true,  show_context: false, function: "actionLicense",       image_name: "Common.license_s.png",          label: "License",                 screenTip: "Show your license information for to regist or update." ) },
-                            { "btnInformation",             new ButtonDefinition( show: true, first: true,  show_context: false, function: "actionInformation",   image_name: "Common.information_s.png",      label: "Information",             screenTip: "Show the informations." ) },
+                            { "btnHelp",                    new ButtonDefinition( show: true, enabled: true,  show_context: false, function: "actionHelp",          image_name: "Common.help.png",               label: "Help",                    superTip: "View the help of this addin." ) },
+                            { "btnAbout",                   new ButtonDefinition( show: true, enabled: true,  show_context: false, function: "actionAbout",         image_name: "Common.about_s.png",            label: "About",                   superTip: "About this addin" ) },
+                            { "btnLicense",                 new ButtonDefinition( show: true, enabled: true,  show_context: false, function: "actionLicense",       image_name: "Common.license_s.png",          label: "License",                 superTip: "Show your license information for to regist or update." ) },
+                            { "btnInformation",             new ButtonDefinition( show: true, enabled: true,  show_context: false, function: "actionInformation",   image_name: "Common.information_s.png",      label: "Information",             superTip: "Show the informations." ) },
                         });
                 }
                 return _AboutGroup;
@@ -452,20 +452,20 @@ namespace EvriLio.Ribbons
         /// </summary>
         public static ButtonDefinition ButtonSaveSettings = new ButtonDefinition(
             show: false,
-            first: false,
+            enabled: false,
             show_context: false,
             function: "actionSaveSettings",
             image_name: "Common.save_setting.png",
             label: "Save settings",
-            screenTip: "Save your fixed setting to the server.");
+            superTip: "Save your fixed setting to the server.");
         public static ButtonDefinition ButtonLoadSettings = new ButtonDefinition(
             show: false,
-            first: false,
+            enabled: false,
             show_context: false,
             function: "actionLoadSettings",
             image_name: "Common.load_setting.png",
             label: "Load settings",
-            screenTip: "Load fixed settings from the server.");
+            superTip: "Load fixed settings from the server.");
 
         private static GroupDefinition _AboutGroup = null;
         private static GroupDefinition _SettingsGroup = null;
@@ -480,7 +480,7 @@ namespace EvriLio.Ribbons
                         name: "groupSettings",
                         label: "Settings",
                         show: false,
-                        first: false,
+                        enabled: false,
                         buttons: new Dictionary<string, ButtonDefinition>() {
                             { "btnSaveSettings", ButtonSaveSettings },
                             { "btnLoadSettings", ButtonLoadSettings },
