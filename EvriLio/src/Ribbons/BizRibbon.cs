@@ -294,37 +294,37 @@ namespace EvriLio.Ribbons
         /// </summary>
         public string GetCustomUI(string ribbonID)
         {
-            var tr = "";
+            var xml = "";
             if(ribbonID == "Microsoft.Outlook.Explorer")
             {
-                tr = GetResourceText(path_build("BizRibbon.xml"));
+                xml = GetResourceText(path_build("BizRibbon.xml"));
             }
             else if (ribbonID == "Microsoft.Outlook.Mail.Compose")
             {
-                tr = GetResourceText(path_build("BizRibbonMail.xml"));
+                xml = GetResourceText(path_build("BizRibbonMail.xml"));
             }
             else if (ribbonID == "Microsoft.Outlook.MeetingRequest.Send")
             {
-                tr = GetResourceText(path_build("BizRibbonMeeting.xml"));
+                xml = GetResourceText(path_build("BizRibbonMeeting.xml"));
             }
             else if (ribbonID == "Microsoft.Outlook.Appointment")
             {
-                tr = GetResourceText(path_build("BizRibbonAppointment.xml"));
+                xml = GetResourceText(path_build("BizRibbonAppointment.xml"));
             }
             else if (ribbonID == "Microsoft.Outlook.Mail.Read")
             {
-                tr = GetResourceText(path_build("BizRibbonMessage.xml"));
+                xml = GetResourceText(path_build("BizRibbonMessage.xml"));
             }
             else if (ribbonID == "Microsoft.Outlook.Contact")
             {
-                tr = GetResourceText(path_build("BizRibbonContact.xml"));
+                xml = GetResourceText(path_build("BizRibbonContact.xml"));
             }
-            return tr;
+            return xml;
         }
 
-        private string path_build(string v)
+        private string path_build(string file_name)
         {
-            return ((BizProduct)SsOutlook.AddinLogic.ProductInformation).ResourceNamespaceName + ".Ribbons." + v;
+            return ((BizProduct)SsOutlook.AddinLogic.ProductInformation).ResourceNamespaceName + ".Ribbons." + file_name;
         }
 
         private static Assembly _ResourceAssembly = null;
@@ -415,11 +415,11 @@ namespace EvriLio.Ribbons
         private void setGroupAndContextVisible(GroupDefinition group, bool tab_visible, bool context_visible)
         {
             group.Status.Visible = tab_visible;
-            foreach (var buttons in group.Buttons)
+            foreach (var button in group.Buttons)
             {
-                if (buttons.Value.IsContextMenu)
+                if (button.Value.IsContextMenu)
                 {
-                    buttons.Value.Status.Visible = context_visible;
+                    button.Value.Status.Visible = context_visible;
                 }
             }
         }
