@@ -561,12 +561,12 @@ namespace EvriLio.Ribbons
             return btn != null ? btn.Status.Visible : false;
         }
 
-        public void setVisible(string id, bool flag)
+        public void setVisible(string id, bool visible)
         {
             ButtonDefinition btn = this.getButton(id);
             if (btn != null)
             {
-                btn.Status.Visible = flag;
+                btn.Status.Visible = visible;
             }
         }
 
@@ -576,12 +576,12 @@ namespace EvriLio.Ribbons
             return btn != null ? btn.Status.Enabled : false;
         }
 
-        public void setEnabled(string id, bool flag)
+        public void setEnabled(string id, bool enabled)
         {
             ButtonDefinition btn = this.getButton(id);
             if (btn != null)
             {
-                btn.Status.Enabled = flag;
+                btn.Status.Enabled = enabled;
             }
         }
 
