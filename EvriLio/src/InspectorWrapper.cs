@@ -14,22 +14,22 @@ namespace EvriLio
 		public InspectorWrapper(BizLogic logic, Outlook.Inspector inspector)
 			: base(logic, inspector)
 		{
-			object mi = null;
+			object item = null;
 			try
 			{
-				mi = Inspector.CurrentItem;
+				item = Inspector.CurrentItem;
 
 				// 現在のOutlookアイテムからアクセサを作成
-				if (mi != null)
+				if (item != null)
 				{
 					// Non-target item types get no managing accessor, so CurrentItemInterface
 					// stays null and no drop window opens.
-					ItemTypeAccessor itemtype_accessor = new ItemTypeAccessor(logic, mi, false);
+					ItemTypeAccessor itemtype_accessor = new ItemTypeAccessor(logic, item, false);
 					// その対象が処理対象のアイテムの時
 					if (logic.IsTargetItemType(itemtype_accessor.ItemType))
 					{
 						// アクセサをつくって設定
-						CurrentItemInterface = logic.CreateManagingAccessor(mi, false, true, true, true, true) as ItemInterfaceAccessor;
+						CurrentItemInterface = logic.CreateManagingAccessor(item, false, true, true, true, true) as ItemInterfaceAccessor;
 					}
 				}
 
