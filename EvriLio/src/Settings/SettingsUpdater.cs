@@ -26,7 +26,7 @@ namespace EvriLio.Settings
         public SettingsUpdater(BizLogic logic, GlobalSettings global_settings)
         {
             Logic = logic;
-            Logger = ((AddinLogic)logic).Logger;
+            Logger = logic.Logger;
             // Three progress steps: the lockable check, the need-to-update answer and the
             // download.
             TotalVolume = 3;
