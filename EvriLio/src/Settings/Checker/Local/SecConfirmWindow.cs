@@ -31,8 +31,7 @@ namespace EvriLio.Settings.Checker.Local
 
                 foreach (ColumnLayout c in src_columns)
                 {
-                    ColumnLayout one = new ColumnLayout(c);
-                    ConfirmColumns.Add(one);
+                    ConfirmColumns.Add(new ColumnLayout(c));
                 }
 
                 AttachFileColumns = new List<ColumnLayout>();
@@ -45,8 +44,7 @@ namespace EvriLio.Settings.Checker.Local
                 }
                 foreach (ColumnLayout c in src_columns)
                 {
-                    ColumnLayout one = new ColumnLayout(c);
-                    AttachFileColumns.Add(one);
+                    AttachFileColumns.Add(new ColumnLayout(c));
                 }
             }
         }
@@ -60,8 +58,7 @@ namespace EvriLio.Settings.Checker.Local
             ConfirmColumns = new List<ColumnLayout>();
             foreach (ColumnLayout c in BizLogic.CheckerColumnsOriginal)
             {
-                ColumnLayout one = new ColumnLayout(c);
-                ConfirmColumns.Add(one);
+                ConfirmColumns.Add(new ColumnLayout(c));
             }
         }
 
@@ -70,8 +67,7 @@ namespace EvriLio.Settings.Checker.Local
             AttachFileColumns = new List<ColumnLayout>();
             foreach (ColumnLayout c in BizLogic.AttachColumnsOriginal)
             {
-                ColumnLayout one = new ColumnLayout(c);
-                AttachFileColumns.Add(one);
+                AttachFileColumns.Add(new ColumnLayout(c));
             }
         }
 
