@@ -31,12 +31,12 @@ namespace EvriLio.Settings.Attacher.Local
         /// Rebuilds the list as a new container; the byte arrays themselves are shared with the
         /// source list. A null argument throws on the foreach.
         /// </summary>
-        public void SetCheckAttachmentsWords(List<byte[]> lists)
+        public void SetCheckAttachmentsWords(List<byte[]> words)
         {
             this.CheckAttachmentsWords = new List<byte[]>();
-            foreach (var list in lists)
+            foreach (var word in words)
             {
-                this.CheckAttachmentsWords.Add(list);
+                this.CheckAttachmentsWords.Add(word);
             }
         }
 

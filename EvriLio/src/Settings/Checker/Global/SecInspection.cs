@@ -134,14 +134,14 @@ namespace EvriLio.Settings.Checker.Global
             }
         }
 
-        public void SetGroups(SsType<List<byte[]>> lists)
+        public void SetGroups(SsType<List<byte[]>> groups)
         {
-            Groups=new SsType<List<byte[]>>(lists);
+            Groups=new SsType<List<byte[]>>(groups);
         }
 
-        public void SetProhibitiveWords(SsType<List<byte[]>> lists)
+        public void SetProhibitiveWords(SsType<List<byte[]>> words)
         {
-            ProhibitiveWords = new SsType<List<byte[]>>(lists);
+            ProhibitiveWords = new SsType<List<byte[]>>(words);
         }
     }
 }
