@@ -145,15 +145,15 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                SsType<bool> ssType = XmlSettings.ParseSsType<bool>(xmlNode, "AutoGenerate");
-                if (ssType != null)
+                SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "AutoGenerate");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.AutoGenerate = ssType;
+                    global_settings.Data.MakingPassword.AutoGenerate = bool_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmPassword");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "ConfirmPassword");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.ConfirmPassword = ssType;
+                    global_settings.Data.MakingPassword.ConfirmPassword = bool_value;
                 }
                 SsType<int> int_value = XmlSettings.ParseSsType<int>(xmlNode, "MinCharacters");
                 if (int_value != null)
@@ -165,25 +165,25 @@ namespace EvriLio.Logic
                 {
                     global_settings.Data.MakingPassword.MaxCharacters = int_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseAlphabets");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "UseAlphabets");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.UseAlphabets = ssType;
+                    global_settings.Data.MakingPassword.UseAlphabets = bool_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseDigits");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "UseDigits");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.UseDigits = ssType;
+                    global_settings.Data.MakingPassword.UseDigits = bool_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseSymbols");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "UseSymbols");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.UseSymbols = ssType;
+                    global_settings.Data.MakingPassword.UseSymbols = bool_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "NeedMixed");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "NeedMixed");
+                if (bool_value != null)
                 {
-                    global_settings.Data.MakingPassword.NeedMixed = ssType;
+                    global_settings.Data.MakingPassword.NeedMixed = bool_value;
                 }
                 // An old template that is present but empty is replaced with "$RV", so the new
                 // settings never hold an empty template while keeping the old Fixed flag.
@@ -209,10 +209,10 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                SsType<bool> ssType = XmlSettings.ParseSsType<bool>(xmlNode, "NextMail");
-                if (ssType != null)
+                SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "NextMail");
+                if (bool_value != null)
                 {
-                    global_settings.Data.ToSendPassword.NextMail = ssType;
+                    global_settings.Data.ToSendPassword.NextMail = bool_value;
                 }
                 // The enum here is the shared attacher type. It is fully qualified because the
                 // per-user namespace in the usings also defines SecToSendPassword.
@@ -221,10 +221,10 @@ namespace EvriLio.Logic
                 {
                     global_settings.Data.ToSendPassword.InsertPasswordType = insert_password_type;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "NotifyFullPassword");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "NotifyFullPassword");
+                if (bool_value != null)
                 {
-                    global_settings.Data.ToSendPassword.NotifyFullPassword = ssType;
+                    global_settings.Data.ToSendPassword.NotifyFullPassword = bool_value;
                 }
             }
             catch
@@ -239,15 +239,15 @@ namespace EvriLio.Logic
             bool result = true;
             try
             {
-                SsType<bool> ssType = XmlSettings.ParseSsType<bool>(xmlNode, "SingleReplyCheck");
-                if (ssType != null)
+                SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "SingleReplyCheck");
+                if (bool_value != null)
                 {
-                    global_settings.Data.AttacherOption.SingleReplyCheck = ssType;
+                    global_settings.Data.AttacherOption.SingleReplyCheck = bool_value;
                 }
-                ssType = XmlSettings.ParseSsType<bool>(xmlNode, "AutoExtract");
-                if (ssType != null)
+                bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "AutoExtract");
+                if (bool_value != null)
                 {
-                    global_settings.Data.ToSendPassword.AutoExtract = ssType;
+                    global_settings.Data.ToSendPassword.AutoExtract = bool_value;
                 }
             }
             catch
@@ -550,14 +550,14 @@ namespace EvriLio.Logic
             {
                 // Group names go into the new format as UTF-8 bytes, and the old Fixed flag is
                 // carried over unchanged with the converted list.
-                SsType<List<string>> ssType = XmlSettings.ParseSsType<List<string>>(xmlNode, "Groups", "string");
-                if (ssType != null)
+                SsType<List<string>> string_list = XmlSettings.ParseSsType<List<string>>(xmlNode, "Groups", "string");
+                if (string_list != null)
                 {
                     // Fixed is captured before conversion, so the new entry keeps the lock state
                     // of the old one.
-                    bool is_fixed = ssType.Fixed;
+                    bool is_fixed = string_list.Fixed;
                     List<byte[]> list = new List<byte[]>();
-                    foreach (string item in ssType.Value)
+                    foreach (string item in string_list.Value)
                     {
                         list.Add(Encoding.UTF8.GetBytes(item));
                     }
@@ -596,12 +596,12 @@ namespace EvriLio.Logic
                 {
                     global_settings.Data.Inspection.Prohibitive = prohibitive;
                 }
-                ssType = XmlSettings.ParseSsType<List<string>>(xmlNode, "ProhibitiveWords", "string");
-                if (ssType != null)
+                string_list = XmlSettings.ParseSsType<List<string>>(xmlNode, "ProhibitiveWords", "string");
+                if (string_list != null)
                 {
-                    bool is_fixed = ssType.Fixed;
+                    bool is_fixed = string_list.Fixed;
                     List<byte[]> list = new List<byte[]>();
-                    foreach (string item in ssType.Value)
+                    foreach (string item in string_list.Value)
                     {
                         list.Add(Encoding.UTF8.GetBytes(item));
                     }
@@ -673,15 +673,15 @@ namespace EvriLio.Logic
 
         private bool migrate_checker_global_option(GlobalSettings global_settings, XmlNode xmlNode)
         {
-            SsType<bool> ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseWarningWindow");
-            if (ssType != null)
+            SsType<bool> bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "UseWarningWindow");
+            if (bool_value != null)
             {
-                global_settings.Data.CheckerOption.UseWarningWindow = ssType;
+                global_settings.Data.CheckerOption.UseWarningWindow = bool_value;
             }
-            ssType = XmlSettings.ParseSsType<bool>(xmlNode, "UseConfirmWindow");
-            if (ssType != null)
+            bool_value = XmlSettings.ParseSsType<bool>(xmlNode, "UseConfirmWindow");
+            if (bool_value != null)
             {
-                global_settings.Data.CheckerOption.UseConfirmWindow = ssType;
+                global_settings.Data.CheckerOption.UseConfirmWindow = bool_value;
             }
 
             return true;
