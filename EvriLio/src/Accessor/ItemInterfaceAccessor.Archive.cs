@@ -135,7 +135,6 @@ namespace EvriLio.Accessor
 		//  アーカイブ形式の決定（ctrlキーの挙動を反映）
 		internal EArchiveType ArchiveTypeSetting(bool ctrl)
 		{
-			BizLogic logic = Logic as BizLogic;
 			EArchiveType arcType = AttachmentProperty.ArchiveType;
 			ECtrlBehavior cb = AttachmentProperty.CtrlBehavior;
 			if ( cb != ECtrlBehavior.NONE ) {
