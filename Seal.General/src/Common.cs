@@ -315,9 +315,9 @@ namespace Seal.General
                 string folder = Path.GetDirectoryName(filename);
                 string current = Path.GetFileName(filename);
 
-                string hex = (new Base64UrlEncoder()).Encode(current);
+                string encoded = (new Base64UrlEncoder()).Encode(current);
 
-                changed_name = Path.Combine(folder, hex);
+                changed_name = Path.Combine(folder, encoded);
 
                 if (File.Exists(changed_name))
                 {
@@ -348,9 +348,9 @@ namespace Seal.General
                 }
 
                 string folder = Path.GetDirectoryName(changed_name);
-                string hex = Path.GetFileName(changed_name);
+                string encoded = Path.GetFileName(changed_name);
 
-                string current = (new Base64UrlEncoder()).Decode(hex);
+                string current = (new Base64UrlEncoder()).Decode(encoded);
 
                 filename = Path.Combine(folder, current);
 

@@ -14,8 +14,8 @@ namespace Seal.General
         {
             // String to byte[]
             byte[] byte_from = Encoding.UTF8.GetBytes(from);
-            MD5CryptoServiceProvider string_converter = new MD5CryptoServiceProvider();
-            return string.Join("", string_converter.ComputeHash(byte_from).Select(x => string.Format("{0:x2}", x)));
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            return string.Join("", md5.ComputeHash(byte_from).Select(x => string.Format("{0:x2}", x)));
         }
 
         /// <summary>
